@@ -176,7 +176,7 @@ public class GetPictureModule : IHttpModule
             {
                 w = 0;
                 h = 0; // no resize
-                name = context.Request.PhysicalPath.ToUpper().Replace(".JPGLARGE", ".JPG");
+                name = name.Remove(name.ToUpper().LastIndexOf(".JPGLARGE") + 4, 5); // keeps the path's case
             }
             try
             {
