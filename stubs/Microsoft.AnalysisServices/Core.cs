@@ -16,6 +16,7 @@ namespace Microsoft.AnalysisServices
 {
     public abstract partial class ModelComponent
     {
+        [XmlIgnore]
         public ModelComponent Parent { get; internal set; }
 
         /// <summary>A deep copy without a parent, made through the stand-in's XML form.</summary>
@@ -155,12 +156,17 @@ namespace Microsoft.AnalysisServices
             }
         }
 
+        /// <summary>The object as UTF-8 XML.</summary>
+        internal static byte[] Write(object obj)
+        {
+            MemoryStream m = new MemoryStream();
+            For(obj.GetType()).Serialize(m, obj);
+            return m.ToArray();
+        }
+
         internal static object Copy(object obj)
         {
-            XmlSerializer s = For(obj.GetType());
-            StringWriter w = new StringWriter();
-            s.Serialize(w, obj);
-            return s.Deserialize(new StringReader(w.ToString()));
+            return For(obj.GetType()).Deserialize(new MemoryStream(Write(obj)));
         }
     }
 }

@@ -51,9 +51,9 @@ namespace Microsoft.AnalysisServices
             databases.Clear();
             foreach (string file in Directory.GetFiles(folder, "*.xml"))
             {
-                using (StreamReader r = new StreamReader(file))
+                using (FileStream f = File.OpenRead(file))
                 {
-                    databases.Add((Database)XmlStore.For(typeof(Database)).Deserialize(r));
+                    databases.Add((Database)XmlStore.For(typeof(Database)).Deserialize(f));
                 }
             }
             Name = name;
@@ -102,10 +102,7 @@ namespace Microsoft.AnalysisServices
         {
             if (Parent == null || !Parent.Connected)
                 throw new OperationException("The database '" + Name + "' is not on a connected server.");
-            using (StreamWriter w = new StreamWriter(Path.Combine(Parent.Folder, ID + ".xml")))
-            {
-                XmlStore.For(typeof(Database)).Serialize(w, this);
-            }
+            File.WriteAllBytes(Path.Combine(Parent.Folder, ID + ".xml"), XmlStore.Write(this));
         }
     }
 }
