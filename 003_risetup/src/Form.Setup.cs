@@ -685,7 +685,7 @@ namespace risetup
             String arguments = "";
 
             arguments = string.Format("stop {0}", SQLAgentServiceName);
-            bool rc = Run("net", arguments, true, null);
+            int rc = Run("net", arguments, true, null);
 
             arguments = string.Format("stop {0}", SQLMSServiceName);
             rc = Run("net", arguments, true, null);

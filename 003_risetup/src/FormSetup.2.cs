@@ -269,7 +269,7 @@ namespace risetup {
 		}
 
 		/// <summary>
-		/// For BackUp the snapshot agent status takes precedence. The log reader status is only
+		/// For SyncRE the snapshot agent status takes precedence. The log reader status is only
 		/// looked at once the snapshot agent is neither active (In progress, Start, Retry) nor
 		/// failed. Any other state ends polling, restores the saved output and releases the thread
 		/// waiting on waitHandles[0].
@@ -285,7 +285,7 @@ namespace risetup {
 			SqlDataReader sqlReader = null;
 
 			try {
-				if (timertype == TimerType.BackUp) {
+				if (timertype == TimerType.SyncRE) {
 					String query = String.Format(SQLAgentStatus, m_server_re, m_db_re, m_publication);
 					using (SqlCommand distr_command = new SqlCommand(query, global_distr_conn)) {
 						sqlReader = distr_command.ExecuteReader();

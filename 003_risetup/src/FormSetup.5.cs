@@ -357,7 +357,7 @@ namespace risetup
                     {
                         // With replication the index queries target the RI database, otherwise the
                         // RE database.
-                        var redb = (m_type_server == RITypeServer.RIStandAloneWithReplication) ? m_db_ri : m_db_re;
+                        var redb = (m_type_server == RITypeServer.RIStandAlone) ? m_db_ri : m_db_re;
 
                         query = string.Format("declare @query varchar(max), @redb varchar(max), @company varchar(30)\r\nset @redb = '{0}'\r\nset @company = '{1}'\r\n", redb, m_company);
                         first = true;
@@ -460,7 +460,7 @@ namespace risetup
 
             try
             {
-                if (m_type_server == RITypeServer.RIStandAloneWithReplication)
+                if (m_type_server == RITypeServer.RIStandAlone)
                 {
                     global_distr_conn = OpenDistrConnection();
 
@@ -577,7 +577,7 @@ namespace risetup
                                         
             try
             {
-                if (m_type_server == RITypeServer.RIStandAloneWithReplication)
+                if (m_type_server == RITypeServer.RIStandAlone)
                 {
                     global_distr_conn = OpenDistrConnection();
 

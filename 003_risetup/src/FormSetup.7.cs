@@ -15,6 +15,7 @@ using Microsoft.SqlServer.Management.Smo;
 using Microsoft.AnalysisServices;
 using MRG.Controls.UI;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
+using ConnectionManager = Microsoft.SqlServer.Dts.Runtime.ConnectionManager;
 
 namespace risetup
 {

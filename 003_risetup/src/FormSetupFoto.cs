@@ -352,7 +352,7 @@ namespace risetup
 
         private void ShowReplaceFmtsFoto(SqlConnection ri_conn, StringCollection replace_paths)
         {
-            String instance_name = GetInstanceAndMachineName(m_server_ri);
+            GetInstanceAndMachineName(m_server_ri);
             String replace = "rip.[File Name]";
             foreach (String p in replace_paths)
             {

@@ -332,6 +332,26 @@ end
 close tab_cur
 deallocate tab_cur";
         /// <summary>
+        /// Drops every user table of the form ana$Company$Name; "Update Installatie" builds them anew.
+        /// </summary>
+        private string queryDropAnaTables = @"declare @table varchar(max), @query varchar(max)
+declare tab_cur cursor for
+select [name] from sysobjects where xtype = 'U' and [name] like 'ana$%$%'
+
+open tab_cur
+
+fetch next from tab_cur into @table
+while @@fetch_status = 0
+begin
+	set @query = 'drop table ['	+ @table + ']'
+	exec(@query)
+
+	fetch next from tab_cur into @table
+end
+
+close tab_cur
+deallocate tab_cur";
+        /// <summary>
         /// No step id is given, so the step is appended after the existing ones. Action 1 ends the
         /// job reporting success and action 2 ends it reporting failure.
         /// </summary>
