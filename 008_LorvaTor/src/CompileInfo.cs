@@ -43,7 +43,8 @@ namespace LorvaTor
 
             compilerParams.GenerateInMemory = true;
             compilerParams.GenerateExecutable = false;
-            compilerParams.ReferencedAssemblies.Add("system.dll");
+            // Named as the file is, for a compiler on a case-sensitive file system (Mono).
+            compilerParams.ReferencedAssemblies.Add("System.dll");
             compilerParams.ReferencedAssemblies.Add("Microsoft.VisualBasic.dll");
 
             results = provider.CompileAssemblyFromSource(compilerParams,

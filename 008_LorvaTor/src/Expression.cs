@@ -233,7 +233,7 @@ namespace LorvaTor
                                 ReportParameter cp = rp;
 
                                 string orig_param = String.Format("Parameters(\"{0}\").{1}", para, property);
-                                if (!str_para_declarations.Contains("varp" + para))
+                                if (!str_para_declarations.Contains("Dim varp" + para + "\r\n"))
                                 {
                                     str_para_declarations += String.Format("Dim varp{0}\r\n", para);
                                     if (str_para_para.Length > 0)
@@ -352,8 +352,9 @@ namespace LorvaTor
 
                                 string property="";
                                 // Skips one character, the '.', to reach the property name.
-                                i=temp+1;
-                                k = expression[i];
+                                // A name at the very end (Globals!ReportName) has no property.
+                                i=Math.Min(temp+1, expression.Length);
+                                k = i < expression.Length ? expression[i] : ' ';
                                 temp = i;
 
                                 while (IsLetterOrDigitOrUnderscore(k))
@@ -376,7 +377,7 @@ namespace LorvaTor
                                         // The same rule applies as for the quoted form: declare
                                         // once, pass one value, then rewrite every occurrence.
                                         string orig_param = String.Format("{0}!{1}.{2}", obj_type, para, property);
-                                        if (!str_para_declarations.Contains("varp" + para))
+                                        if (!str_para_declarations.Contains("Dim varp" + para + "\r\n"))
                                         {
                                             str_para_declarations += String.Format("Dim varp{0}\r\n", para);
                                             if (str_para_para.Length > 0)
@@ -447,7 +448,7 @@ namespace LorvaTor
                                 if (obj_type.ToUpper() == "FIELDS") {
                                     string orig_field = string.Format("{0}!{1}.{2}", obj_type, para, property);
 
-                                    if (!str_declarations.Contains("var" + para))
+                                    if (!str_declarations.Contains("Dim var" + para + "\r\n"))
                                     {
                                         str_declarations += string.Format("Dim var{0}\r\n", para);
                                         if (str_para.Length > 0)
@@ -480,7 +481,7 @@ namespace LorvaTor
 
                                     string orig_global = string.Format("{0}!{1}", obj_type, para);
 
-                                    if (!str_globals_declarations.Contains("varg" + para))
+                                    if (!str_globals_declarations.Contains("Dim varg" + para + "\r\n"))
                                     {
                                         str_globals_declarations += string.Format("Dim varg{0}\r\n", para);
                                         if (str_globals_para.Length > 0)

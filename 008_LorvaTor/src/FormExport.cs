@@ -458,10 +458,10 @@ EXEC dbo.sp_add_jobserver
                         #region CmdLine
                         // The scheduled job starts this executable unattended with "/export", the
                         // format, the dataset file and the export file, then SILENT. For example:
-                        // app.exe /export CSV "<cwd>\datasets\sales.xml" "<cwd>\export\sales.csv"
+                        // "<cwd>\app.exe" /export CSV "<cwd>\datasets\sales.xml" "<cwd>\export\sales.csv"
                         // SILENT. All paths are made absolute from the current directory when the
                         // job is created.
-                        string cmdline  = string.Format(@"{0} /export {1} ""{2}"" ""{3}"" SILENT", filepath, comboBoxFormat.Text, dataset, textBoxFile.Text);
+                        string cmdline  = string.Format(@"""{0}"" /export {1} ""{2}"" ""{3}"" SILENT", filepath, comboBoxFormat.Text, dataset, textBoxFile.Text);
                         #endregion
                         
                         #region Datum & Tijd
@@ -480,7 +480,7 @@ EXEC dbo.sp_add_jobserver
                         // A parameter whose value is null is not sent at all, so a null name is
                         // passed as an empty string instead.
                         sqlCmd.Parameters.AddWithValue("@jobName", (object)formSqlJob.SqlJobName ?? string.Empty);
-                        sqlCmd.Parameters.AddWithValue("@command", "\"" + cmdline + "\"");
+                        sqlCmd.Parameters.AddWithValue("@command", cmdline);
                         sqlCmd.Parameters.AddWithValue("@scheduleName", "Schedule " + formSqlJob.SqlJobName);
                         sqlCmd.Parameters.AddWithValue("@activeDate", activeDate);
                         sqlCmd.Parameters.AddWithValue("@activeTime", activeTime);
