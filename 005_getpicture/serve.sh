@@ -6,6 +6,10 @@ set -eu
 site=$(cd "$(dirname "$0")" && pwd)
 port=${1:-8005}
 run=$(mktemp -d /tmp/getpicture.XXXXXX)
+mono_pid= nginx_pid=
+stop() { trap - INT TERM EXIT; kill $nginx_pid $mono_pid 2>/dev/null || true; wait; rm -rf "$run"; exit $1; }
+trap "stop 0" INT TERM
+trap "stop 1" EXIT
 cat > "$run/nginx.conf" <<CONF
 daemon off;
 master_process off;
@@ -29,9 +33,8 @@ http {
 CONF
 fastcgi-mono-server4 --applications=/:"$site" --root="$site" --socket=unix:"$run/fastcgi.sock" &
 mono_pid=$!
+while [ ! -S "$run/fastcgi.sock" ] && kill -0 "$mono_pid" 2>/dev/null; do sleep 0.2; done
 nginx -e stderr -c "$run/nginx.conf" &
 nginx_pid=$!
-stop() { trap - INT TERM EXIT; kill "$nginx_pid" "$mono_pid" 2>/dev/null; wait; rm -rf "$run"; exit 0; }
-trap stop INT TERM EXIT
 echo "getpicture: http://127.0.0.1:$port/Default.aspx (Ctrl-C stops)"
 wait -n
