@@ -145,11 +145,16 @@ namespace LorvaTor
             InitializeComponent();
 
             //--Internet Explorer Configuration--
-            Type typeIsm = Type.GetTypeFromCLSID(CLSID_InternetSecurityManager);
-            _securityManager = Activator.CreateInstance(typeIsm);
-            // The cast to the interface goes through COM, which obtains the
-            // IInternetSecurityManager interface from the object.
-            _ism = (IInternetSecurityManager)_securityManager;
+            // The zone manager is a Windows COM object; elsewhere (Mono) it isn't created and
+            // setZoneMapping reports the missing manager its own way.
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+            {
+                Type typeIsm = Type.GetTypeFromCLSID(CLSID_InternetSecurityManager);
+                _securityManager = Activator.CreateInstance(typeIsm);
+                // The cast to the interface goes through COM, which obtains the
+                // IInternetSecurityManager interface from the object.
+                _ism = (IInternetSecurityManager)_securityManager;
+            }
         }
 
         #region Windows Forms Designer generated code
