@@ -330,6 +330,10 @@ namespace LorvaTor
                                 RibbonStyle = RibbonOrbStyle.Office_2007;
                             else if (value == RibbonOrbStyle.FancyOffice.ToString())
                                 RibbonStyle = RibbonOrbStyle.FancyOffice;
+                            else if (value == RibbonOrbStyle.Office_2010.ToString())
+                                RibbonStyle = RibbonOrbStyle.Office_2010;
+                            else if (value == RibbonOrbStyle.Office_2013.ToString())
+                                RibbonStyle = RibbonOrbStyle.Office_2013;
                             else
                                 RibbonStyle = RibbonOrbStyle.FancyOffice;
                             break;
