@@ -94,7 +94,8 @@ namespace LorvaTor
                         // later resolve there.
                         string dir = Path.GetDirectoryName(argDataSet);
                         {
-                            if (dir.Length > 0)
+                            // "datasets\file.xml" leaves no folder: the template folder is the current one.
+                            if (dir.Replace("datasets", "").Length > 0)
                             {
                                 string template_path = dir.Replace("datasets", "");
                                 Directory.SetCurrentDirectory(template_path);
