@@ -244,12 +244,12 @@ namespace richeck
             checkvalues = checkBoxValues.Checked;
             // Needs Program.server already connected by textBoxServer_Leave. The project is looked
             // up by the name typed or picked in the combo box.
-            Program.db = Program.server.Databases[db];
+            Program.db = Program.server.Databases.GetByName(db);
             // The merge project is resolved only in Merge mode; otherwise Program.mergedb is left
             // as it was, though mergedb still gets the combo text.
             if (checkBoxMerge.CheckState == System.Windows.Forms.CheckState.Checked)
             {
-                Program.mergedb = Program.server.Databases[mergedb];
+                Program.mergedb = Program.server.Databases.GetByName(mergedb);
             }
             this.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.Close();

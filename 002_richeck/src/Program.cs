@@ -1028,7 +1028,7 @@ namespace richeck
                             if (dsv_col.DataType == typeof(string) && (dsv_col.MaxLength != att.NameColumn.DataSize))
                             {
                                 // DataSize differs from DataSourceView
-                                Console.WriteLine(att.Name + ": NameColumn: " + att.Name + " DSV-Size = " + dsv_col.MaxLength.ToString() + " AttributeSize = " + att.NameColumn.DataSize.ToString());
+                                Console.WriteLine(dim.Name + ": NameColumn: " + att.Name + " DSV-Size = " + dsv_col.MaxLength.ToString() + " AttributeSize = " + att.NameColumn.DataSize.ToString());
                             }
                         }
                     }

@@ -49,7 +49,9 @@ namespace Microsoft.AnalysisServices
                     (string.IsNullOrEmpty(root) ? " (" + FolderVariable + " is not set)." : "."));
 
             databases.Clear();
-            foreach (string file in Directory.GetFiles(folder, "*.xml"))
+            string[] files = Directory.GetFiles(folder, "*.xml");
+            Array.Sort(files, StringComparer.Ordinal);
+            foreach (string file in files)
             {
                 using (FileStream f = File.OpenRead(file))
                 {
