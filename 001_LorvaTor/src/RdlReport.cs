@@ -1237,13 +1237,12 @@ namespace LorvaTor
                             string artgrpold = string.Format("Descendants([Brand Model].[Merchandise Structure], [Brand Model].[Merchandise Structure].[{0}], SELF_AND_BEFORE)", ARTGRP);
                             string artgrpnew = string.Format("Descendants([Brand Model].[Merchandise Structure], [Brand Model].[Merchandise Structure].[{0}], SELF_AND_BEFORE)", ards);
                             // When the filtered-structure form is found, this dataset is done and
-                            // the method returns at once. Any datasets after it in the iteration
-                            // are not processed.
+                            // the iteration goes on with the next dataset.
                             if (str.Contains(artgrpold))
                             {
                                 str = str.Replace(artgrpold, artgrpnew);
                                 navquery.SetValue(str);
-                                return;
+                                continue;
                             }
                         }
                         // Split the MDX text into three parts. Lines up to and including the one
@@ -1756,7 +1755,7 @@ namespace LorvaTor
         {
             XPathNavigator nav = Navigator.SelectSingleNode("//d:DataSet[contains(@Name, 'DataSet1')]", manager);
             if (nav == null) return;
-            XPathNavigator nav1 = nav.SelectSingleNode("//d:QueryParameters", manager);
+            XPathNavigator nav1 = nav.SelectSingleNode(".//d:QueryParameters", manager);
             if (nav1 != null)
             {
                 // add query parameter xml structure
@@ -1769,7 +1768,7 @@ namespace LorvaTor
                 writer.Flush();
                 writer.Close();
             }
-            XPathNavigator nav2 = nav.SelectSingleNode("//d:CommandText", manager);
+            XPathNavigator nav2 = nav.SelectSingleNode(".//d:CommandText", manager);
             if (nav2 != null)
             {
                 string cmdtxt = nav2.InnerXml;

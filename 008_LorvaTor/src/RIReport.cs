@@ -7,9 +7,9 @@ namespace LorvaTor
     /// <summary>
     /// One report of the catalogue (LorvaTor.xml): its .rdl file in the working folder, the
     /// server folder it goes to, and its subscription variants. Build rewrites the .rdl through
-    /// RdlReport into one file per variant in the BIN folders, which SSRS.Deploy uploads from
-    /// "BIN\rdl": BIN (the report, also deployed as the general subscription), BINFLAT (the copy
-    /// under /Flat), BINDYN (dynamic subscriptions) and BINSTA (static subscriptions).
+    /// RdlReport into one file per variant in the BIN folders, which SSRS.Deploy uploads: BIN
+    /// (the report, also deployed as the general subscription), BINFLAT (the copy under /Flat),
+    /// BINDYN (dynamic subscriptions) and BINSTA (static subscriptions).
     /// </summary>
     public class RIReport
     {
@@ -39,9 +39,9 @@ namespace LorvaTor
         }
 
         /// <summary>
-        /// The BIN folders mirror the server folders under "bin", in the form the deploy reads
-        /// them. For example, folder "/Verkoop" gives bin\Verkoop, bin\Flat\Verkoop,
-        /// bin\Subscriptions\Dynamisch\Verkoop and bin\Subscriptions\Statisch\Verkoop.
+        /// The BIN folders mirror the server folders under "bin". For example, folder "/Verkoop"
+        /// gives bin\Verkoop, bin\Flat\Verkoop, bin\Subscriptions\Dynamisch\Verkoop and
+        /// bin\Subscriptions\Statisch\Verkoop.
         /// </summary>
         public RIReport(string root, string rdl, string folder, string link, bool dyn, bool sta, bool alg)
         {
@@ -54,11 +54,11 @@ namespace LorvaTor
             this.alg = alg;
             caption = rdl.Replace(".rdl", "");
 
-            string sub = folder.Replace('/', '\\');
-            BIN = @"bin" + sub;
-            BINFLAT = @"bin\Flat" + sub;
-            BINDYN = @"bin\Subscriptions\Dynamisch" + sub;
-            BINSTA = @"bin\Subscriptions\Statisch" + sub;
+            string sub = folder.Trim('/').Replace('/', Path.DirectorySeparatorChar);
+            BIN = Path.Combine("bin", sub);
+            BINFLAT = Path.Combine("bin", "Flat", sub);
+            BINDYN = Path.Combine("bin", "Subscriptions", "Dynamisch", sub);
+            BINSTA = Path.Combine("bin", "Subscriptions", "Statisch", sub);
         }
 
         public void Build(Form form, Delegate method, DeploySelectType type)
@@ -106,8 +106,8 @@ namespace LorvaTor
         }
 
         /// <summary>
-        /// Writes the report's text, with the search text replaced, to "bin\rdl" and rewrites it
-        /// there: the data sources point at the configured cube, the merchandise structure fields
+        /// Writes the report's text, with the search text replaced, to the bin folder and rewrites
+        /// it there: the data sources point at the configured cube, the merchandise structure fields
         /// and body follow the configured levels; the dynamic variant gets the dynamic period
         /// parameters and data sets, the static one the date defaults.
         /// </summary>
@@ -121,7 +121,7 @@ namespace LorvaTor
             }
 
             Directory.CreateDirectory(bin);
-            string file = string.Format(@"{0}\{1}", bin, rdl);
+            string file = Path.Combine(bin, rdl);
             File.WriteAllText(file, text);
 
             RdlReport report = new RdlReport(file);

@@ -1124,7 +1124,7 @@ namespace LorvaTor
         internal void Deploy(RIReport rireport, Form form, Delegate method, DeploySelectType selecttype)
         {
             rs.Timeout = 100000;
-            string rdlfile = string.Format(@"{0}\{1}",rireport.BIN, rireport.rdl); //path on computer
+            string rdlfile = Path.Combine(rireport.BIN, rireport.rdl); //path on computer
             string rdl = rireport.rdl; //rdl name
             string destination = string.Format("{0}{1}", rireport.root, rireport.folder); //path on report server
             string link = "";
@@ -1151,7 +1151,7 @@ namespace LorvaTor
                 bool cancel = (bool)form.Invoke(method, new object[] { BuildState.DEPLOY_FLAT });
                 if (cancel) return;
 
-                rdlfile = string.Format(@"{0}\{1}", rireport.BINFLAT, rireport.rdl);
+                rdlfile = Path.Combine(rireport.BINFLAT, rireport.rdl);
                 rdl = rireport.rdl;
                 destination = string.Format("{0}/Flat{1}", rireport.root, rireport.folder);
                 // The flat link always gets "/Flat/" inserted. It is only used when linkreport is
@@ -1169,7 +1169,7 @@ namespace LorvaTor
                     bool cancel = (bool)form.Invoke(method, new object[] { BuildState.DEPLOY_DYNAMISCH });
                     if (cancel) return;
 
-                    rdlfile = string.Format(@"{0}\{1}", rireport.BINDYN, rireport.rdl);
+                    rdlfile = Path.Combine(rireport.BINDYN, rireport.rdl);
                     rdl = rireport.rdl;
                     destination = string.Format("{0}/Subscriptions/Dynamisch{1}", rireport.root, rireport.folder);
                     link = string.Format("{0}/Subscriptions/Dynamisch/{1}", rireport.root, rireport.link);
@@ -1180,7 +1180,7 @@ namespace LorvaTor
                     bool cancel = (bool)form.Invoke(method, new object[] { BuildState.DEPLOY_STATISCH });
                     if (cancel) return;
 
-                    rdlfile = string.Format(@"{0}\{1}", rireport.BINSTA, rireport.rdl);
+                    rdlfile = Path.Combine(rireport.BINSTA, rireport.rdl);
                     rdl = rireport.rdl;
                     destination = string.Format("{0}/Subscriptions/Statisch{1}", rireport.root, rireport.folder);
                     link = string.Format("{0}/Subscriptions/Statisch/{1}", rireport.root, rireport.link);
@@ -1193,7 +1193,7 @@ namespace LorvaTor
 
                     // The Algemeen variant uploads the regular BIN file, not a variant-specific
                     // build.
-                    rdlfile = string.Format(@"{0}\{1}", rireport.BIN, rireport.rdl);
+                    rdlfile = Path.Combine(rireport.BIN, rireport.rdl);
                     rdl = rireport.rdl;
                     destination = string.Format("{0}{1}", rireport.root, rireport.folder); //path on report server
                     link = "";
