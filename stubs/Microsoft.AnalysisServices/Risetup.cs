@@ -164,7 +164,10 @@ namespace Microsoft.AnalysisServices
     {
         readonly TraceEventCollection events = new TraceEventCollection();
 
-        public event TraceEventHandler OnEvent;
+        TraceEventHandler onEvent;
+
+        /// <summary>The server's events while the trace runs: this stand-in server runs no work that raises any.</summary>
+        public event TraceEventHandler OnEvent { add { onEvent += value; } remove { onEvent -= value; } }
         public event TraceStoppedEventHandler Stopped;
 
         public bool AutoRestart { get; set; }
