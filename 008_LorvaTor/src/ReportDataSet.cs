@@ -185,10 +185,10 @@ namespace LorvaTor
             XmlElement root = doc.CreateElement("DataSet");
             root.SetAttribute("Name", Name);
             doc.AppendChild(root);
-            root.AppendChild(doc.CreateElement("DataSourceName")).InnerText = DataSourceName;
-            root.AppendChild(doc.CreateElement("DataProvider")).InnerText = DataProvider;
-            root.AppendChild(doc.CreateElement("ConnectString")).InnerText = ConnectString;
-            root.AppendChild(doc.CreateElement("CommandText")).InnerText = DataSetQuery ?? CommandText;
+            AddElement(root, "DataSourceName", DataSourceName);
+            AddElement(root, "DataProvider", DataProvider);
+            AddElement(root, "ConnectString", ConnectString);
+            AddElement(root, "CommandText", DataSetQuery ?? CommandText);
             XmlElement parameters = doc.CreateElement("QueryParameters");
             root.AppendChild(parameters);
             foreach (KeyValuePair<string, string> qp in QueryParameterValues)
@@ -199,6 +199,16 @@ namespace LorvaTor
                 parameters.AppendChild(p);
             }
             doc.Save(Path.Combine("datasets", Path.GetFileName(file)));
+        }
+
+        // An empty value is written as an empty element, which reads back as "" (an empty text
+        // node would be written indented and read back as white space).
+        private static void AddElement(XmlElement parent, string name, string value)
+        {
+            XmlElement element = parent.OwnerDocument.CreateElement(name);
+            if (value.Length > 0)
+                element.InnerText = value;
+            parent.AppendChild(element);
         }
     }
 }
