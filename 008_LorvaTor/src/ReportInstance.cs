@@ -47,7 +47,6 @@ namespace LorvaTor
                 ReportParameter rp = new ReportParameter(this);
                 rp.Name = node.Attributes["Name"].Value;
                 rp.DataType = Text(node, "d:DataType", nsmgr);
-                rp.MultiValue = Text(node, "d:MultiValue", nsmgr).ToLower() == "true";
                 foreach (XmlNode value in node.SelectNodes("d:DefaultValue/d:Values/d:Value", nsmgr))
                 {
                     rp.DefaultValues.Add(value.InnerText);

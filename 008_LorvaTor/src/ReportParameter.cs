@@ -20,11 +20,6 @@ namespace LorvaTor
         /// The definition's DataType; Expression sets "STRING" where it passes a label.
         /// </summary>
         public string DataType = "";
-        public bool MultiValue;
-        /// <summary>
-        /// The values the report runs with; while empty, the default values apply.
-        /// </summary>
-        public Collection<ParameterValue> Values = new Collection<ParameterValue>();
         /// <summary>
         /// The definition's default values: constants, or expressions starting with "=".
         /// </summary>
@@ -38,54 +33,37 @@ namespace LorvaTor
             this.reportinstance = reportinstance;
         }
 
+        /// <summary>
+        /// The report's values of the parameter: its default values, an expression among them
+        /// evaluated against the report.
+        /// </summary>
         public ParameterResult GetValue()
         {
             ParameterResult pr = new ParameterResult();
-            if (Values.Count > 0)
+            foreach (string value in DefaultValues)
             {
-                foreach (ParameterValue pv in Values)
+                if (value.StartsWith("="))
                 {
-                    pr.values.Add(pv.Value);
+                    Expression e = new Expression(ref reportinstance, value);
+                    pr.values.Add(e.CompileAndExecute());
                 }
-            }
-            else
-            {
-                foreach (string value in DefaultValues)
+                else
                 {
-                    if (value.StartsWith("="))
-                    {
-                        Expression e = new Expression(ref reportinstance, value);
-                        pr.values.Add(e.CompileAndExecute());
-                    }
-                    else
-                    {
-                        pr.values.Add(value);
-                    }
+                    pr.values.Add(value);
                 }
             }
             return pr;
         }
 
         /// <summary>
-        /// The label of each value: the one it was set with, else the one the valid values give
-        /// it, else the value itself.
+        /// The label of each value, as the valid values give it, else the value itself.
         /// </summary>
         public ArrayList GetLabel()
         {
             ArrayList labels = new ArrayList();
-            if (Values.Count > 0)
+            foreach (object value in GetValue().values)
             {
-                foreach (ParameterValue pv in Values)
-                {
-                    labels.Add(pv.Label.Length > 0 ? pv.Label : FindLabel(pv.Value));
-                }
-            }
-            else
-            {
-                foreach (object value in GetValue().values)
-                {
-                    labels.Add(FindLabel(Convert.ToString(value)));
-                }
+                labels.Add(FindLabel(Convert.ToString(value)));
             }
             return labels;
         }
