@@ -691,14 +691,14 @@ namespace risetup
                         goto case "Instellen Database RI";
                     case "Instellen Database RI":
                         SetupDbRI();
-                        goto case "Aanmaken Voorraadketting";
-                    case "Aanmaken Voorraadketting":
+                        goto case "Aanmaken Voorraadketting RI";
+                    case "Aanmaken Voorraadketting RI":
                         SetupBuildSnapshot();
                         goto case "Instellen Naverwerking RI";
                     case "Instellen Naverwerking RI":
                         SetupSSISPostProcessing();
-                        goto case "Uitvoeren Naverwerking";
-                    case "Uitvoeren Naverwerking":
+                        goto case "Uitvoeren Naverwerking RI";
+                    case "Uitvoeren Naverwerking RI":
                         SetupPostProcessing();
                         goto case "Instellen Analysis Services RI";
                     case "Instellen Analysis Services RI":
