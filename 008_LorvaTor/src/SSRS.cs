@@ -52,7 +52,7 @@ namespace LorvaTor
             {
                 string module = "";
                 module = t.Remove(t.IndexOf("NA"), 2);
-                module.Trim();
+                module = module.Trim();
                 if (module.Length > 0)
                 {
                     s += " ";
@@ -120,7 +120,7 @@ namespace LorvaTor
             {
                 string module = "";
                 module = t.Remove(t.IndexOf("NA"), 2);
-                module.Trim();
+                module = module.Trim();
                 if (module.Length > 0)
                 {
                     s += " ";
@@ -144,7 +144,7 @@ namespace LorvaTor
                 p.Name = "Hidden";
                 p.Value = "True";
                 pname[0] = p;
-                rs.CreateFolder(dataSourcePath, "/", pname);
+                rs.CreateFolder(dataSourcePath, parent, pname);
             }
             catch (Exception) { }
 
@@ -187,7 +187,7 @@ namespace LorvaTor
             {
                 string module = "";
                 module = t.Remove(t.IndexOf("NA"), 2);
-                module.Trim();
+                module = module.Trim();
                 if (module.Length > 0)
                 {
                     s += " ";
@@ -210,7 +210,7 @@ namespace LorvaTor
                 p.Name = "Hidden";
                 p.Value = "True";
                 pname[0] = p;
-                rs.CreateFolder(dataSourcePath, "/", pname);
+                rs.CreateFolder(dataSourcePath, parent, pname);
             }
             catch (Exception) { }
 
@@ -1156,7 +1156,7 @@ namespace LorvaTor
                 destination = string.Format("{0}/Flat{1}", rireport.root, rireport.folder);
                 // The flat link always gets "/Flat/" inserted. It is only used when linkreport is
                 // true.
-                link = string.Format("{0}/Flat/{1}", rireport.root, rireport.link);
+                link = string.Format("{0}/Flat/{1}", rireport.root, rireport.link.TrimStart('/'));
 
                 DeployReport(rireport.root, rdlfile, rdl, destination, linkreport, link, DeployType.FLAT);
             }
@@ -1172,7 +1172,7 @@ namespace LorvaTor
                     rdlfile = Path.Combine(rireport.BINDYN, rireport.rdl);
                     rdl = rireport.rdl;
                     destination = string.Format("{0}/Subscriptions/Dynamisch{1}", rireport.root, rireport.folder);
-                    link = string.Format("{0}/Subscriptions/Dynamisch/{1}", rireport.root, rireport.link);
+                    link = string.Format("{0}/Subscriptions/Dynamisch/{1}", rireport.root, rireport.link.TrimStart('/'));
                     DeployReport(rireport.root, rdlfile, rdl, destination, linkreport, link, DeployType.SUBSCRIPTION);
                 }
                 if (rireport.sta)
@@ -1183,7 +1183,7 @@ namespace LorvaTor
                     rdlfile = Path.Combine(rireport.BINSTA, rireport.rdl);
                     rdl = rireport.rdl;
                     destination = string.Format("{0}/Subscriptions/Statisch{1}", rireport.root, rireport.folder);
-                    link = string.Format("{0}/Subscriptions/Statisch/{1}", rireport.root, rireport.link);
+                    link = string.Format("{0}/Subscriptions/Statisch/{1}", rireport.root, rireport.link.TrimStart('/'));
                     DeployReport(rireport.root, rdlfile, rdl, destination, linkreport, link, DeployType.SUBSCRIPTION);
                 }
                 if (rireport.alg)
@@ -1212,7 +1212,7 @@ namespace LorvaTor
                     linkreport = rireport.link.Length > 0 ? true : false;
 
                     destination = string.Format("{0}/Subscriptions/Algemeen{1}", rireport.root, rireport.folder);
-                    link = string.Format("{0}/Subscriptions/Algemeen/{1}", rireport.root, rireport.link);
+                    link = string.Format("{0}/Subscriptions/Algemeen/{1}", rireport.root, rireport.link.TrimStart('/'));
                     DeployReport(rireport.root, rdlfile, rdl, destination, linkreport, link, DeployType.SUBSCRIPTION);
                 }
 
