@@ -25,6 +25,7 @@ namespace Microsoft.AnalysisServices
     public partial class Server
     {
         RoleCollection roles;
+        string rolesFolder;
         TraceCollection traces;
 
         public ConnectionState GetConnectionState(bool pingServer)
@@ -39,9 +40,10 @@ namespace Microsoft.AnalysisServices
             {
                 if (!Connected)
                     throw new ConnectionException("The server is not connected.");
-                if (roles == null)
+                if (roles == null || rolesFolder != Folder)
                 {
                     roles = new RoleCollection(this);
+                    rolesFolder = Folder;
                     foreach (string file in Directory.GetFiles(Folder, "*.role"))
                         using (StreamReader r = new StreamReader(file))
                             roles.Add((Role)XmlStore.For(typeof(Role)).Deserialize(r));
