@@ -67,7 +67,7 @@ namespace LorvaTor
         {
             string report = toolStripButtonFlat.Checked ? Program.ssrs.GetReportFlat(rireport, Subscribe) : Program.ssrs.GetReport(rireport, Subscribe);
             string url = string.Format("{0}?{1}&rs:Command=Render", Program.settings.TargetServerUrl, report);
-            toolStripLabelUrl.Text = url;
+            toolStripLabelUrl.Text = url.Replace("&", "&&");
             try
             {
                 webBrowser.Navigate(url);

@@ -118,18 +118,19 @@ namespace LorvaTor
         }
 
         /// <summary>
-        /// The Name/Value rows of a grid as parameter values; rows without a name are left out.
+        /// The Name/Value rows of a grid as parameter values; a row without a name or a value is
+        /// left out, so that the report's default (or the delivery's) applies.
         /// </summary>
         internal static ReportService.ParameterValue[] GetParameterValues(DataGridView grid)
         {
             System.Collections.Generic.List<ReportService.ParameterValue> values = new System.Collections.Generic.List<ReportService.ParameterValue>();
             foreach (DataGridViewRow row in grid.Rows)
             {
-                if (row.IsNewRow || row.Cells[0].Value == null || row.Cells[0].Value.ToString().Length == 0)
+                if (row.IsNewRow || Convert.ToString(row.Cells[0].Value).Length == 0 || Convert.ToString(row.Cells[1].Value).Length == 0)
                     continue;
                 ReportService.ParameterValue v = new ReportService.ParameterValue();
                 v.Name = row.Cells[0].Value.ToString();
-                v.Value = row.Cells[1].Value == null ? "" : row.Cells[1].Value.ToString();
+                v.Value = row.Cells[1].Value.ToString();
                 values.Add(v);
             }
             return values.ToArray();
