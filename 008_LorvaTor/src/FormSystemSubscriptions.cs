@@ -394,7 +394,7 @@ namespace LorvaTor
                 string eventType;
                 string matchData;
                 ReportService.ParameterValue[] parameters;
-                Program.ssrs.GetSubscriptionProperties(subscriptionID, out extensionSettings, out description, out activeState, out status, out eventType, out matchData, out parameters);
+                ssrs.GetSubscriptionProperties(subscriptionID, out extensionSettings, out description, out activeState, out status, out eventType, out matchData, out parameters);
 
                 // Converts the extension settings' values to ParameterValue. Any entry that is not
                 // a ParameterValue becomes null through "as".
@@ -402,8 +402,8 @@ namespace LorvaTor
                 int i = 0;
                 foreach (ReportService.ParameterValueOrFieldReference p in extensionSettings.ParameterValues)
                     values[i++] = p as ReportService.ParameterValue;
-                // The properties read from Program.ssrs are written back through this thread's own
-                // SSRS instance.
+                // The properties are read and written back through this thread's own SSRS
+                // instance.
                 ssrs.SetSubscription(subscriptionID, description, values, matchData, parameters, extensionSettings);
             }
             catch (Exception ex)
