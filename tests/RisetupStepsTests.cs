@@ -117,6 +117,32 @@ public class RisetupStepsTests
     }
 
     [Fact]
+    public void CubeProcessingStepReportsTheToolThatCouldNotRun()
+    {
+        string folder = TempFolder();
+        string saved = Environment.CurrentDirectory;
+        string savedDrive = Environment.GetEnvironmentVariable("SystemDrive");
+        File.WriteAllText(Path.Combine(folder, "ripartitions.exe"), "");
+        File.WriteAllText(Path.Combine(folder, "MRG.Controls.UI.dll"), "");
+        TreeView steps;
+        try
+        {
+            Environment.CurrentDirectory = folder;
+            Environment.SetEnvironmentVariable("SystemDrive", Path.Combine(folder, "drive"));
+            using (risetup.FormSetup form = NewForm(out steps, "Proces Kubus RI"))
+            {
+                Assert.IsType<Win32Exception>(Assert.ThrowsAny<Exception>(() => Call(form, "SetupProcess")));
+            }
+        }
+        finally
+        {
+            Environment.CurrentDirectory = saved;
+            Environment.SetEnvironmentVariable("SystemDrive", savedDrive);
+            Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
     public void FotoSiteIsMadeOnceWithItsPoolAndHandlersFirst()
     {
         string folder = TempFolder();

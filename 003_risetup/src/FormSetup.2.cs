@@ -166,7 +166,7 @@ namespace risetup {
 
 			// The trace is looked up by TRACEID on the server before dropping; the connection is
 			// closed after it is gone.
-			trc = server.Traces.FindByName(TRACEID);
+			trc = server == null ? null : server.Traces.FindByName(TRACEID);
 			if (trc != null) {
 				trc.Drop();
 				trc = null;
