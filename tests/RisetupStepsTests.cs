@@ -129,15 +129,24 @@ public class RisetupStepsTests
         {
             Environment.CurrentDirectory = folder;
             Environment.SetEnvironmentVariable("SystemDrive", Path.Combine(folder, "drive"));
+            Directory.CreateDirectory(Path.Combine(folder, "servers", "olap"));
+            Environment.SetEnvironmentVariable("AMO_SERVERS_FOLDER", Path.Combine(folder, "servers"));
             using (risetup.FormSetup form = NewForm(out steps, "Proces Kubus RI"))
             {
+                Set(form, "m_server_ri", "olap");
+                FieldInfo progress = form.GetType().GetField("formProcess", Any);
+                object before = progress.GetValue(form);
                 Assert.IsType<Win32Exception>(Assert.ThrowsAny<Exception>(() => Call(form, "SetupProcess")));
+                // the trace was started for the step: its FormProcess was made and shown, then hidden
+                Assert.NotSame(before, progress.GetValue(form));
+                Assert.False(((Form)progress.GetValue(form)).Visible);
             }
         }
         finally
         {
             Environment.CurrentDirectory = saved;
             Environment.SetEnvironmentVariable("SystemDrive", savedDrive);
+            Environment.SetEnvironmentVariable("AMO_SERVERS_FOLDER", null);
             Directory.Delete(folder, true);
         }
     }

@@ -38,6 +38,8 @@ namespace risetup
                 try
                 {
                     GetInstanceAndMachineName(m_server_ri);
+                    // FormProcess shows the server's progress events while the cube is processed.
+                    this.Invoke(StartTraceDelegate);
 
                     string pkg_dir = string.Format("{0}\\ana", System.Environment.GetEnvironmentVariable("SystemDrive"));
                     if (!System.IO.Directory.Exists(pkg_dir))
@@ -84,6 +86,7 @@ namespace risetup
                     }
 
                     form.Invoke(form.SetOutputDelegate, new Object[] { "Processing Cube. done." });
+                    this.Invoke(EndTraceDelegate);
                 }
                 catch (Exception ex)
                 {
