@@ -14,7 +14,7 @@ using Xunit;
 
 // LorvaTor's start (LorvaTor.xml and Settings.xml into the trees and settings), the settings round trip,
 // the build of a report into its variants (RIReport through RdlReport), search and replace, and the deploy
-// up to its SOAP calls, which a listener on this machine records and answers with a fault.
+// up to its SOAP calls, which a listener on this machine records and answers (with a fault, unless a test gives an answer).
 // Data: tests/lorvator/reports (LorvaTor.xml, Settings.xml, Verkoop.rdl, Voorraad.rdl).
 [Collection("Console")]
 public class LorvaTorTests : IDisposable
@@ -264,10 +264,12 @@ public class LorvaTorTests : IDisposable
         Assert.Equal("Verkoop.rdl is geen geldig rapport.", e.Message);
     }
 
-    /// <summary>Records the SOAP requests sent to this machine and answers each with a server fault.</summary>
+    /// <summary>Records the SOAP requests sent to this machine and answers each with a server fault, or for a method
+    /// in Answers with its response holding that XML.</summary>
     class ReportServer : IDisposable
     {
         readonly HttpListener listener = new HttpListener();
+        public readonly Dictionary<string, string> Answers = new Dictionary<string, string>();
         public readonly List<KeyValuePair<string, XmlDocument>> Requests = new List<KeyValuePair<string, XmlDocument>>();
         public readonly string Url;
 
@@ -294,10 +296,14 @@ public class LorvaTorTests : IDisposable
                     body.Load(context.Request.InputStream);
                     lock (Requests)
                         Requests.Add(new KeyValuePair<string, XmlDocument>(context.Request.Headers["SOAPAction"].Trim('"') + " " + context.Request.Headers["Accept-Language"], body));
-                    byte[] fault = Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body><soap:Fault><faultcode>soap:Server</faultcode><faultstring>Item not found</faultstring></soap:Fault></soap:Body></soap:Envelope>");
-                    context.Response.StatusCode = 500;
+                    string method = context.Request.Headers["SOAPAction"].Trim('"').Substring(LorvaTor.ReportService.ReportingService2005.Namespace.Length + 1), answer;
+                    string text = Answers.TryGetValue(method, out answer)
+                        ? "<" + method + "Response xmlns=\"" + LorvaTor.ReportService.ReportingService2005.Namespace + "\">" + answer + "</" + method + "Response>"
+                        : "<soap:Fault><faultcode>soap:Server</faultcode><faultstring>Item not found</faultstring></soap:Fault>";
+                    byte[] reply = Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>" + text + "</soap:Body></soap:Envelope>");
+                    context.Response.StatusCode = answer == null ? 500 : 200;
                     context.Response.ContentType = "text/xml; charset=utf-8";
-                    context.Response.OutputStream.Write(fault, 0, fault.Length);
+                    context.Response.OutputStream.Write(reply, 0, reply.Length);
                     context.Response.Close();
                 }
             }
@@ -355,6 +361,32 @@ public class LorvaTorTests : IDisposable
             Assert.Equal(new List<string> { "/RI/Winkel/Verkoop/Verkoop", "/RI/Winkel/Flat/Verkoop/Verkoop", "/RI/Winkel/Subscriptions/Dynamisch/Verkoop/Verkoop" },
                 server.Values("CreateLinkedReport", "Link"));
             Assert.All(server.Requests, r => Assert.EndsWith(" nl", r.Key));
+        }
+    }
+
+    [Fact]
+    public void DeployBindsEachDataSourceToItsOwnSharedSource()
+    {
+        using (ReportServer server = new ReportServer())
+        {
+            server.Answers["CreateReport"] = "";
+            server.Answers["SetItemDataSources"] = "";
+            server.Answers["GetItemDataSources"] = "<DataSources><DataSource><Name>DataSource1</Name><DataSourceDefinition><Extension>OLEDB-MD</Extension></DataSourceDefinition></DataSource>"
+                + "<DataSource><Name>RE</Name><DataSourceDefinition><Extension>SQL</Extension></DataSourceDefinition></DataSource></DataSources>";
+            Program.settings.TargetServerUrl = server.Url;
+            SSRS ssrs = new SSRS();
+            ssrs.SSRSInit(false, 5000);
+            ssrs.SSRSCreateSharedDataSources("/RI/Winkel");
+            RIReport report = Verkoop();
+            Build(report, DeploySelectType.DEPLOY);
+            using (Form form = new Form())
+            {
+                IntPtr handle = form.Handle;
+                ssrs.Deploy(report, form, new FormReports.SetBuildStateReport(s => false), DeploySelectType.DEPLOY);
+            }
+            // Regular, flat, then the two subscription variants (dynamisch, statisch).
+            string ri = "/RI/Winkel/Data Sources/RI Retail", re = "/RI/Winkel/Data Sources/RE RetailSQL", sub = "/RI/Winkel/Data Sources/RISUB Retail";
+            Assert.Equal(new List<string> { ri, re, ri, re, sub, re, sub, re }, server.Values("SetItemDataSources", "Reference"));
         }
     }
 

@@ -874,6 +874,8 @@ namespace LorvaTor
                     dsDSRsql.Reference = dataSourcePath + "/" + dataSourceName + "SQL";
                     foreach (LorvaTor.ReportService.DataSource d in ds)
                     {
+                        dsDSR = new LorvaTor.ReportService.DataSourceReference();
+                        dsDSRsql = new LorvaTor.ReportService.DataSourceReference();
                         // Each report data source is matched by name. "RE" gets the reporting
                         // database source, and every other name gets the OLAP or subscription
                         // source.
