@@ -29,6 +29,9 @@ public class LorvaTorExportTests : IDisposable
         Directory.CreateDirectory(Path.Combine(folder, "datasets"));
         File.Copy(Path.Combine(data, "Settings.xml"), Path.Combine(folder, "Settings.xml"));
         File.Copy(Path.Combine(data, "datasets", "Verkoop.xml"), Path.Combine(folder, "datasets", "Verkoop.xml"));
+        // Settings.xml's cube, NAFIN on localhost, on the stand-in Analysis server.
+        Directory.CreateDirectory(Path.Combine(folder, "servers", "localhost"));
+        File.WriteAllText(Path.Combine(folder, "servers", "localhost", "NAFIN.xml"), "<Database><Name>NAFIN</Name><ID>NAFIN</ID></Database>");
         Program.ssrs = new SSRS();
     }
 
@@ -62,7 +65,7 @@ public class LorvaTorExportTests : IDisposable
     }
 
     // LorvaTor /EXPORT CSV datasets\<file>.xml <exportfile> SILENT: the saved data set runs up to its Analysis
-    // Services data source, which isn't here; the silent run logs the failure and writes no file.
+    // Services data source, whose stand-in runs no MDX; the silent run logs the failure and writes no file.
     string Export(string dataset)
     {
         ProcessStartInfo start = new ProcessStartInfo("mono", string.Format("\"{0}\" /EXPORT CSV \"{1}\" uit.csv SILENT",
@@ -71,6 +74,7 @@ public class LorvaTorExportTests : IDisposable
         start.UseShellExecute = false;
         start.EnvironmentVariables["MONO_IOMAP"] = "all";
         start.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine(folder, "user");
+        start.EnvironmentVariables["AMO_SERVERS_FOLDER"] = Path.Combine(folder, "servers");
         using (Process process = Process.Start(start))
         {
             Assert.True(process.WaitForExit(120000), "LorvaTor /EXPORT did not end");
@@ -85,7 +89,7 @@ public class LorvaTorExportTests : IDisposable
     public void CommandLineExport_RunsTheSavedDataSetUpToItsDataSourceAndLogsTheFailure()
     {
         string log = Export("datasets\\Verkoop.xml");
-        Assert.Contains("Microsoft.AnalysisServices.AdomdClient", log);
+        Assert.Contains("without an Analysis Services engine", log);
         Assert.DoesNotContain("niet aanwezig", log);
     }
 
@@ -95,7 +99,7 @@ public class LorvaTorExportTests : IDisposable
     {
         string log = Export(Path.Combine(folder, "datasets", "Ontbreekt.xml"));
         Assert.Contains("DataSet  is niet aanwezig", log);
-        Assert.DoesNotContain("Microsoft.AnalysisServices.AdomdClient", log);
+        Assert.DoesNotContain("Analysis Services", log);
     }
 
     [Fact]

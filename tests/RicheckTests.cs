@@ -1,14 +1,18 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using Microsoft.AnalysisServices;
 using Xunit;
 
-// richeck: the check of a report folder and the merge of two projects, run through Program's own methods on the
-// server folder tests/richeck/servers (projects "RI Logistics A" and "RI Logistics B", read by the AMO stand-in).
+// richeck: the check of a report folder, run from Main through its connect dialog and ADOMD connection, and the
+// merge of two projects, run through Program's own methods, on the server folder tests/richeck/servers (projects
+// "RI Logistics A" and "RI Logistics B", read by the AMO stand-in).
 [Collection("Console")]
 public class RicheckTests : IDisposable
 {
@@ -58,26 +62,62 @@ public class RicheckTests : IDisposable
         return output.ToString();
     }
 
-    /// <summary>Runs the check as Main does after the connection: reports, column scan, fields, each report.</summary>
-    string Check(bool checkvalues, out bool[] missing)
+    /// <summary>Runs Main as a user would: a timer on its thread fills the connect dialog (server, project, the report
+    /// folder, Check values), runs beforeCheck and presses Check; each message box is read into messages and closed.</summary>
+    string Check(bool checkvalues, List<string> messages, Action beforeCheck = null)
     {
-        program.GetField("checkvalues", Static).SetValue(null, checkvalues);
-        StringCollection reports = (StringCollection)Field("xmlreports");
-        reports.Clear();
-        ((IDictionary)Field("results_invisible")).Clear();
-        ((IDictionary)Field("results_not_present")).Clear();
-        bool[] result = null;
-        string output = Capture(() =>
+        ((StringCollection)Field("xmlreports")).Clear();
+        StringWriter output = new StringWriter();
+        Exception error = null;
+        Thread thread = new Thread(() =>
         {
-            Call("GetXmlReportsRecursive", Path.Combine(data, "reports"));
-            Call("CheckColumns");
-            Call("InitFields");
-            result = new bool[reports.Count];
-            for (int i = 0; i < reports.Count; i++)
-                result[i] = (bool)Call("CheckXmlReport", reports[i]);
+            // Each form is answered from the tick after the one that first lists it (Mono hangs on a form closed before it shows).
+            HashSet<Form> seen = new HashSet<Form>();
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 250 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => !seen.Add(f)).ToArray())
+                {
+                    richeck.ConnectDlg dlg = form as richeck.ConnectDlg;
+                    FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                    if (dlg != null)
+                    {
+                        dlg.textBoxServer.Text = ServerName;
+                        typeof(richeck.ConnectDlg).GetMethod("textBoxServer_Leave", BindingFlags.Instance | BindingFlags.NonPublic)
+                            .Invoke(dlg, new object[] { dlg, EventArgs.Empty });
+                        dlg.comboBoxDb.Text = "RI Logistics A";
+                        dlg.textBoxFolder.Text = Path.Combine(data, "reports");
+                        ((CheckBox)typeof(richeck.ConnectDlg).GetField("checkBoxValues", BindingFlags.Instance | BindingFlags.NonPublic)
+                            .GetValue(dlg)).Checked = checkvalues;
+                        if (beforeCheck != null)
+                            beforeCheck();
+                        typeof(richeck.ConnectDlg).GetMethod("buttonUpdate_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                            .Invoke(dlg, new object[] { dlg, EventArgs.Empty });
+                    }
+                    else if (text != null)
+                    {
+                        messages.Add((string)text.GetValue(form));
+                        form.Close();
+                    }
+                }
+            };
+            timer.Start();
+            try { program.GetMethod("Main", Static).Invoke(null, new object[] { new string[0] }); }
+            catch (Exception e) { error = e; }
+            timer.Dispose();
         });
-        missing = result;
-        return output;
+        thread.SetApartmentState(ApartmentState.STA);
+        thread.IsBackground = true;
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            thread.Start();
+            Assert.True(thread.Join(30000), "richeck did not end: " + output);
+        }
+        finally { Console.SetOut(console); }
+        Assert.Null(error);
+        return output.ToString();
     }
 
     static string[] Keys(string field)
@@ -113,27 +153,42 @@ public class RicheckTests : IDisposable
     [Fact]
     public void Check_ReportFolderListsColumnSizesInvisibleAndMissingFields()
     {
-        bool[] missing;
-        string output = Check(false, out missing);
+        List<string> messages = new List<string>();
+        string output = Check(false, messages);
 
         Assert.Contains("Article: KeyColumn: Article Code DSV-Size = 20 KeySize dbo_Article.ArticleCode = 30", output);
         Assert.Contains("Article: NameColumn: Article Code DSV-Size = 100 AttributeSize = 60", output);
         Assert.Contains("Scan calculations: ..", output);
-        Assert.Equal(new[] { false, true }, missing); // sales.xml, then customers/customers.xml
+        Assert.Contains("Summary:", output);
+        Assert.Contains("NOT present --> [MEASURES].[DISCOUNT]", output);
         Assert.Equal(new[] { "[CITY]", "[MEASURES].[AVERAGE PRICE]", "[MEASURES].[COST]" }, Keys("results_invisible"));
         Assert.Equal(new[] { "[MEASURES].[DISCOUNT]" }, Keys("results_not_present"));
+        Assert.Empty(messages);
     }
 
+    // No MDX runs on the stand-in server: each value's query fails and the check's own catch counts it as not present.
     [Fact]
-    public void Check_ValuesWithoutAnAnalysisServerAreNotPresent()
+    public void Check_ValuesWithoutAnAnalysisEngineAreNotPresent()
     {
-        bool[] missing;
-        string output = Check(true, out missing);
+        List<string> messages = new List<string>();
+        string output = Check(true, messages);
 
         Assert.Contains("Scan value: [Article].[Article Group].&[Food]", output);
-        Assert.Equal(new[] { true, true }, missing);
+        Assert.DoesNotContain("Okee", output);
         Assert.Equal(new[] { "[ARTICLE].[ARTICLE GROUP].&[FOOD]", "[CITY].&[UTRECHT]", "[MEASURES].[DISCOUNT]" },
             Keys("results_not_present"));
+        Assert.Empty(messages);
+    }
+
+    // The server is gone by the time Check connects: the connection's error goes to Main's error box, nothing is checked.
+    [Fact]
+    public void Check_ServerWithoutAFolderShowsTheError()
+    {
+        List<string> messages = new List<string>();
+        string output = Check(false, messages, () => Directory.Delete(Path.Combine(folder, "localhost_lorrolio"), true));
+
+        Assert.Equal(new[] { "A connection cannot be made to server 'localhost\\lorrolio'." }, messages);
+        Assert.DoesNotContain("Scan", output);
     }
 
     [Fact]
