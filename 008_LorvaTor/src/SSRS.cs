@@ -854,9 +854,6 @@ namespace LorvaTor
                     string sParent = string.Format("{0}/{1}", parent, sReport);
                     ds = rs.GetItemDataSources(sParent);
 
-                    LorvaTor.ReportService.DataSourceReference dsDSR = new LorvaTor.ReportService.DataSourceReference();
-                    LorvaTor.ReportService.DataSourceReference dsDSRsql = new LorvaTor.ReportService.DataSourceReference();
-
                     // REGULAR and FLAT deploys bind to the interactive source, and SUBSCRIPTION
                     // deploys bind to the stored-credential one.
                     string dataSourceName = type == DeployType.REGULAR || type == DeployType.FLAT ? dsn : dsn_sub;
@@ -870,12 +867,11 @@ namespace LorvaTor
                     {
                         dataSourcePath = "/" + Program.settings.RIDataSourceFolder;
                     }
-                    dsDSR.Reference = dataSourcePath + "/" + dataSourceName;
-                    dsDSRsql.Reference = dataSourcePath + "/" + dataSourceName + "SQL";
                     foreach (LorvaTor.ReportService.DataSource d in ds)
                     {
-                        dsDSR = new LorvaTor.ReportService.DataSourceReference();
-                        dsDSRsql = new LorvaTor.ReportService.DataSourceReference();
+                        // Each data source gets references of its own.
+                        LorvaTor.ReportService.DataSourceReference dsDSR = new LorvaTor.ReportService.DataSourceReference();
+                        LorvaTor.ReportService.DataSourceReference dsDSRsql = new LorvaTor.ReportService.DataSourceReference();
                         // Each report data source is matched by name. "RE" gets the reporting
                         // database source, and every other name gets the OLAP or subscription
                         // source.
