@@ -4,7 +4,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -48,57 +47,30 @@ public class RemoveCustAssemblyTests
             return reader.ReadToEnd() + string.Join(",", zip.Entries.Select(e => e.FullName));
     }
 
-    // Runs Main on an STA thread; picked is typed into the file dialog (null: Cancel), each message box is read and closed.
+    // Runs Main; picked is typed into the file dialog (null: Cancel), each message box is read and closed; other tests'
+    // forms are left alone.
     static string Run(string picked, List<string> messages, Action onFirstMessage)
     {
-        Type program = Assembly.Load("RemoveCustAssembly").GetType("RemoveCustAssembly.Program");
-        var output = new StringWriter();
-        Exception error = null;
-        var thread = new Thread(() =>
+        return ProgramMain.Run(Assembly.Load("RemoveCustAssembly").GetType("RemoveCustAssembly.Program"), form =>
         {
-            // Mono's message box and file dialog forms, each answered from the tick after the one that first lists it
-            // (Mono hangs when one is closed before it shows); other tests' forms are left alone
-            var seen = new HashSet<Form>();
-            Func<Form, bool> ours = f => f.GetType().DeclaringType == typeof(MessageBox) || f.GetType().DeclaringType == typeof(CommonDialog);
-            var timer = new System.Windows.Forms.Timer { Interval = 250 };
-            timer.Tick += (s, e) =>
+            string text = ProgramMain.MessageText(form);
+            if (text != null)
             {
-                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => ours(f) && !seen.Add(f)).ToArray())
-                {
-                    FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-                    if (text != null)
-                    {
-                        if (messages.Count == 0 && onFirstMessage != null)
-                            onFirstMessage();
-                        messages.Add((string)text.GetValue(form));
-                        form.Close();
-                    }
-                    else if (picked == null)
-                        form.CancelButton.PerformClick();
-                    else
-                    {
-                        form.ActiveControl.Text = picked;
-                        form.BeginInvoke(new Action(form.AcceptButton.PerformClick));
-                    }
-                }
-            };
-            timer.Start();
-            try { program.GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new string[0] }); }
-            catch (Exception e) { error = e; }
-            timer.Dispose();
+                if (messages.Count == 0 && onFirstMessage != null)
+                    onFirstMessage();
+                messages.Add(text);
+                form.Close();
+            }
+            else if (form.GetType().DeclaringType != typeof(CommonDialog))
+                return;
+            else if (picked == null)
+                form.CancelButton.PerformClick();
+            else
+            {
+                form.ActiveControl.Text = picked;
+                form.BeginInvoke(new Action(form.AcceptButton.PerformClick));
+            }
         });
-        thread.SetApartmentState(ApartmentState.STA);
-        thread.IsBackground = true;
-        TextWriter old = Console.Out;
-        Console.SetOut(output);
-        try
-        {
-            thread.Start();
-            Assert.True(thread.Join(30000), "the program did not end: " + output);
-        }
-        finally { Console.SetOut(old); }
-        Assert.Null(error);
-        return output.ToString();
     }
 
     [Fact]

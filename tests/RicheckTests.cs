@@ -5,7 +5,6 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Microsoft.AnalysisServices;
 using Xunit;
@@ -62,62 +61,35 @@ public class RicheckTests : IDisposable
         return output.ToString();
     }
 
-    /// <summary>Runs Main as a user would: a timer on its thread fills the connect dialog (server, project, the report
-    /// folder, Check values), runs beforeCheck and presses Check; each message box is read into messages and closed.</summary>
+    /// <summary>Runs Main as a user would: the connect dialog is filled (server, project, the report folder, Check
+    /// values), beforeCheck runs and Check is pressed; each message box is read into messages and closed.</summary>
     string Check(bool checkvalues, List<string> messages, Action beforeCheck = null)
     {
         ((StringCollection)Field("xmlreports")).Clear();
-        StringWriter output = new StringWriter();
-        Exception error = null;
-        Thread thread = new Thread(() =>
+        return ProgramMain.Run(program, form =>
         {
-            // Each form is answered from the tick after the one that first lists it (Mono hangs on a form closed before it shows).
-            HashSet<Form> seen = new HashSet<Form>();
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 250 };
-            timer.Tick += (s, e) =>
+            richeck.ConnectDlg dlg = form as richeck.ConnectDlg;
+            string text = ProgramMain.MessageText(form);
+            if (dlg != null)
             {
-                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => !seen.Add(f)).ToArray())
-                {
-                    richeck.ConnectDlg dlg = form as richeck.ConnectDlg;
-                    FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-                    if (dlg != null)
-                    {
-                        dlg.textBoxServer.Text = ServerName;
-                        typeof(richeck.ConnectDlg).GetMethod("textBoxServer_Leave", BindingFlags.Instance | BindingFlags.NonPublic)
-                            .Invoke(dlg, new object[] { dlg, EventArgs.Empty });
-                        dlg.comboBoxDb.Text = "RI Logistics A";
-                        dlg.textBoxFolder.Text = Path.Combine(data, "reports");
-                        ((CheckBox)typeof(richeck.ConnectDlg).GetField("checkBoxValues", BindingFlags.Instance | BindingFlags.NonPublic)
-                            .GetValue(dlg)).Checked = checkvalues;
-                        if (beforeCheck != null)
-                            beforeCheck();
-                        typeof(richeck.ConnectDlg).GetMethod("buttonUpdate_Click", BindingFlags.Instance | BindingFlags.NonPublic)
-                            .Invoke(dlg, new object[] { dlg, EventArgs.Empty });
-                    }
-                    else if (text != null)
-                    {
-                        messages.Add((string)text.GetValue(form));
-                        form.Close();
-                    }
-                }
-            };
-            timer.Start();
-            try { program.GetMethod("Main", Static).Invoke(null, new object[] { new string[0] }); }
-            catch (Exception e) { error = e; }
-            timer.Dispose();
+                dlg.textBoxServer.Text = ServerName;
+                typeof(richeck.ConnectDlg).GetMethod("textBoxServer_Leave", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(dlg, new object[] { dlg, EventArgs.Empty });
+                dlg.comboBoxDb.Text = "RI Logistics A";
+                dlg.textBoxFolder.Text = Path.Combine(data, "reports");
+                ((CheckBox)typeof(richeck.ConnectDlg).GetField("checkBoxValues", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .GetValue(dlg)).Checked = checkvalues;
+                if (beforeCheck != null)
+                    beforeCheck();
+                typeof(richeck.ConnectDlg).GetMethod("buttonUpdate_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(dlg, new object[] { dlg, EventArgs.Empty });
+            }
+            else if (text != null)
+            {
+                messages.Add(text);
+                form.Close();
+            }
         });
-        thread.SetApartmentState(ApartmentState.STA);
-        thread.IsBackground = true;
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        try
-        {
-            thread.Start();
-            Assert.True(thread.Join(30000), "richeck did not end: " + output);
-        }
-        finally { Console.SetOut(console); }
-        Assert.Null(error);
-        return output.ToString();
     }
 
     static string[] Keys(string field)
