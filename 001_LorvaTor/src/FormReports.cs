@@ -460,18 +460,19 @@ namespace LorvaTor
 
             MessageBox.Show(this, msg, "", MessageBoxButtons.OK, Cancel ? MessageBoxIcon.Warning : MessageBoxIcon.Information);
 
-            treeView.Nodes[0].EnsureVisible();
+            if (treeView.Nodes.Count > 0)
+                treeView.Nodes[0].EnsureVisible();
             buttonDeploy.Enabled = true;
             buttonEdit.Enabled = true;
             buttonSettings.Enabled = true;
             treeView.Enabled = true;
 
-            // Walks every node in pre-order to reset its colour. It requires at least one node in
-            // the tree.
-            TreeNode node = treeView.Nodes[0];
+            // Walks every node in pre-order to reset its colour. An empty tree is passed over.
+            TreeNode node = treeView.Nodes.Count > 0 ? treeView.Nodes[0] : null;
             do
             {
-                node.ForeColor = Color.FromKnownColor(KnownColor.ControlText);
+                if (node != null)
+                    node.ForeColor = Color.FromKnownColor(KnownColor.ControlText);
 
                 node = NextNode(node);
             }
