@@ -506,6 +506,8 @@ namespace LorvaTor
                 // the regular or subscription pair chosen by type.
                 foreach (ReportService.DataSource dataSource in dataSources)
                 {
+                    dataSourceReference = new ReportService.DataSourceReference();
+                    dataSourceReferenceSQL = new ReportService.DataSourceReference();
                     if (dataSource.Name == "RE")
                     {
                         dataSourceReference.Reference = string.Format("{0}/{1}", tmpFolder, re_dsn);
@@ -608,7 +610,7 @@ namespace LorvaTor
                     file = string.Format("{0}\\{1}", rireport.BINDYN, rireport.rdl);
                     rdl = rireport.rdl;
                     folder = string.Format("{0}/Subscriptions/Dynamisch{1}", rireport.root, rireport.folder);
-                    link = string.Format("{0}/Subscriptions/Dynamisch/{1}", rireport.root, rireport.link);
+                    link = string.Format("{0}/Subscriptions/Dynamisch/{1}", rireport.root, rireport.link.TrimStart('/'));
 
                     DeployReport(rireport.root, file, rdl, folder, linkreport, link, DeployType.SUBSCRIPTION);
                 }
@@ -625,7 +627,7 @@ namespace LorvaTor
                     file = string.Format("{0}\\{1}", rireport.BINSTA, rireport.rdl);
                     rdl = rireport.rdl;
                     folder = string.Format("{0}/Subscriptions/Statisch{1}", rireport.root, rireport.folder);
-                    link = string.Format("{0}/Subscriptions/Statisch/{1}", rireport.root, rireport.link);
+                    link = string.Format("{0}/Subscriptions/Statisch/{1}", rireport.root, rireport.link.TrimStart('/'));
 
                     DeployReport(rireport.root, file, rdl, folder, linkreport, link, DeployType.SUBSCRIPTION);
                 }
