@@ -424,9 +424,9 @@ namespace risetup
         }
         else
         {
-          // m_company is assigned further down from the combo box. At this point it still holds
-          // the value from the previous run, or its initial value on the first run.
-          m_company_collection.Add(m_company);
+          // The company is taken from the combo box here, in the same form m_company gets further
+          // down.
+          m_company_collection.Add(comboBoxCompany.Text.Replace(".", "_"));
         }
 
         m_server_ri = comboBoxServerRI.Text;
@@ -761,7 +761,8 @@ namespace risetup
         if ((int)m_type_server == (int)RITypeServer.RIStandAlone)
         {
           // cleanup replication share
-          System.IO.Directory.Delete(m_replication_location, true);
+          if (System.IO.Directory.Exists(m_replication_location))
+            System.IO.Directory.Delete(m_replication_location, true);
           System.IO.Directory.CreateDirectory(m_replication_location);
           CreateShare(m_replication_location, "ReplData");
         }
