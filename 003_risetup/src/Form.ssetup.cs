@@ -690,8 +690,8 @@ namespace risetup
                                                                 continue;
                                                             }
                                                             file = s;
-                                                            // The procedure name keeps the ".\" prefix.
-                                                            spname = file.Replace(".sql", "");
+                                                            // The procedure name is the file name without the ".\" prefix.
+                                                            spname = Path.GetFileNameWithoutExtension(file);
                                                             if (!InstallSP(conn, file, spname))
                                                             {
                                                                 failed = true;
