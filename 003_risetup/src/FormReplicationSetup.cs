@@ -130,7 +130,7 @@ namespace risetup
 
             // The default company's item is forced back to checked. Ticks made by Refresh carry
             // Checked, so they show no message.
-            if (sel_item == this.formSetup.comboBoxCompany.Text)
+            if (sel_item == this.formSetup.comboBoxCompany.Text.Replace(".", "_"))
             {
                 if (e.NewValue != CheckState.Checked)
                 {
