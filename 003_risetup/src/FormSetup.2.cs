@@ -298,7 +298,7 @@ namespace risetup {
 									richTextBoxOutput.Text = "Snapshot Agent Status :\r\n" + (string)sqlReader["s_comments"];
 								}
 							} else if (!(sqlReader["s_status"] is DBNull) && ((string)sqlReader["s_status"] == "Fail")) {
-								richTextBoxOutput.Text = "Snapshot Agent Status :\r\n" + (string)sqlReader["s_comments"];
+								richTextBoxOutput.Text = "Snapshot Agent Status :\r\n" + sqlReader["s_comments"].ToString();
 								timer.Stop();
 								timer.Enabled = false;
 								richTextBoxOutput.Text = (string)output_save;
