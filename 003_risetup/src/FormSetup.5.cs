@@ -150,7 +150,7 @@ namespace risetup
             {
                 p = indexes_collection[aantal_index_threads];
                 aantal_index_threads++;
-                aantal_threads++;
+                Interlocked.Increment(ref aantal_threads);
 
                 t = new Thread(IndexThread);
                 t.Start(p);
@@ -178,9 +178,8 @@ namespace risetup
                 cmd.CommandTimeout = 0;
                 cmd.ExecuteNonQuery();
 
-                // Counters here are shared with other index threads and the tick handler; they are
-                // plain increments, so concurrent updates are not atomic.
-                aantal_aangemaakt++;
+                // Counters here are shared with other index threads and the tick handler.
+                Interlocked.Increment(ref aantal_aangemaakt);
             }
             catch (Exception ex)
             {
@@ -192,7 +191,7 @@ namespace risetup
 
             // gereedmelden
             form.Invoke(form.EndIndexThreadDelegate, indexpara);
-            aantal_threads--;
+            Interlocked.Decrement(ref aantal_threads);
         }
 
         /// <summary>
