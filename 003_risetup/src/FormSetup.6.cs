@@ -46,12 +46,12 @@ namespace risetup
                 try
                 {
                     connection = new System.Data.SqlClient.SqlConnection(string.Format(this.SQLConnectionString,
-                        m_server_tmp, this.m_db_ri, this.SQLConnectionTimeout));
+                        m_server_tmp, "", this.SQLConnectionTimeout));
 
                     connection.Open();
 
                     // The collation is read from the source database so that the new database is
-                    // created with the same collation. When no row comes back, the COLLATE clause
+                    // created with the same collation. When no collation comes back, the COLLATE clause
                     // is left empty and the server default applies.
                     string cmdText = @"select databasepropertyex(@databaseName, 'COLLATION')";
                     SqlCommand cmd = new SqlCommand(cmdText, connection);
@@ -59,7 +59,7 @@ namespace risetup
                     // query still runs and simply gives no collation.
                     cmd.Parameters.AddWithValue("@databaseName", this.m_db_re ?? "");
                     SqlDataReader rdr = cmd.ExecuteReader();
-                    if (rdr.Read())
+                    if (rdr.Read() && !rdr.IsDBNull(0))
                     {
                         collation = "COLLATE " + (string)rdr[0];
                     }
