@@ -592,13 +592,13 @@ namespace risetup
                     case "Instellen Database RI":
                         step = 9;
                         break;
-                    case "Aanmaken Voorraadketting":
+                    case "Aanmaken Voorraadketting RI":
                         step = 10;
                         break;
                     case "Instellen Naverwerking RI":
                         step = 11;
                         break;
-                    case "Uitvoeren Naverwerking":
+                    case "Uitvoeren Naverwerking RI":
                         step = 12;
                         break;
                     case "Instellen Analysis Services RI":
