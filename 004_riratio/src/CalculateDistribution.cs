@@ -134,8 +134,8 @@ public class CalculateDistribution
                 }
             } else {
                 do {
-                    // -2 ends the loop; FindPivotMin returns -1 when every line already holds the
-                    // minimum.
+                    // -2 or -1 ends the loop; FindPivotMin returns -1 when every line with a ratio
+                    // already holds the minimum.
                     index = -2;
                     if (totToHandle > 0) {
                         index = FindPivotMin();
@@ -145,7 +145,7 @@ public class CalculateDistribution
                         totToHandle--;
                         UpdatePivotTabel(index, 1);
                     }
-                } while (index > -2);
+                } while (index > -1);
             }
         }
     }
@@ -158,9 +158,9 @@ public class CalculateDistribution
         long min = minimum;
         for (j = 0; j < dim; j++)
         {
-            // Only lines still below the minimum compete; the lowest result wins, then the lowest
-            // pivot.
-            if (result[j] < minimum) {
+            // Only lines with a ratio still below the minimum compete; the lowest result wins,
+            // then the lowest pivot.
+            if (result[j] < minimum && ratio[j] > 0) {
                 if (result[j] < min) {
                     min = result[j];
                     piv = pivot[j];
