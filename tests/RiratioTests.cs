@@ -87,11 +87,17 @@ public class RiratioTests
             list.Add(Record(5, 8, 3, 1));
             list.Add(Record(6, 8, 3, 2));
             FlushRatio(list);
+            // entries 7 and 9 are not read (no allocated quantity): no range may cover them
+            list.Add(Record(8, 9, 4, 1));
+            list.Add(Record(10, 9, 4, 1));
+            FlushRatio(list);
         });
         Assert.All(first, r => Assert.Equal(2, (int)record.GetField("order_qty").GetValue(r)));
         Assert.Equal(new[] {
             "update [T] set [Order Quantity] = 2 where [Entry No_] between 1 and 4",
-            "update [T] set [Order Quantity] = 1 where [Entry No_] = 5" }, Cmds().Cast<string>());
+            "update [T] set [Order Quantity] = 1 where [Entry No_] = 5",
+            "update [T] set [Order Quantity] = 2 where [Entry No_] = 6",
+            "update [T] set [Order Quantity] = 2 where [Entry No_] = 8" }, Cmds().Cast<string>());
         Assert.Equal("", output);
     }
 

@@ -152,6 +152,18 @@ namespace riratio
             return result;
         }
 
+        private static void LogEvent(string message)
+        {
+            try
+            {
+                EventLog.WriteEntry("riratio", message, EventLogEntryType.Information);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.Message);
+            }
+        }
+
         private static string EscapeName(string name)
         {
             // Doubling "]" keeps the company name inside the bracketed identifiers built from it.
@@ -203,7 +215,7 @@ namespace riratio
                 string et = ElapsedTime();
                 Console.WriteLine(string.Format(
                     "{0}: Start --> {1} Items", et, max));
-                System.Diagnostics.EventLog.WriteEntry("RI riratio Start. (" + et + ") --> " + max.ToString() + " Items.", "RI riratio Start. (" + et + ")", System.Diagnostics.EventLogEntryType.Information);
+                LogEvent("RI riratio Start. (" + et + ") --> " + max.ToString() + " Items.");
 
                 List<vvrecord> list = new List<vvrecord>();
                 // The run state is reset here so a new run does not merge with stale values.
@@ -235,7 +247,7 @@ namespace riratio
                 FlushCmds(ref connection, null);
                 et = ElapsedTime();
                 Console.WriteLine(string.Format("{0}: End ", et));
-                System.Diagnostics.EventLog.WriteEntry("RI riratio End. (" + et + ")", "RI riratio End. (" + et + ")", System.Diagnostics.EventLogEntryType.Information);
+                LogEvent("RI riratio End. (" + et + ")");
 
                 reader.Close();
                 connection.Close();
@@ -287,8 +299,8 @@ namespace riratio
 
         private static void FlushCmds(ref OleDbConnection connection, vvrecord vvrec)
         {
-            // A change of quantity, or the final null call, closes the current run of entries.
-            if ((vvrec == null) || (prev_qty != vvrec.order_qty))
+            // A change of quantity, a gap in entry numbers, or the final null call, closes the current run of entries.
+            if ((vvrec == null) || (prev_qty != vvrec.order_qty) || (vvrec.entry_no != prev_entry + 1))
             {
                 if (begin_entry != -1)
                 {
