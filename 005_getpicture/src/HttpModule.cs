@@ -105,6 +105,15 @@ public class GetPictureModule : IHttpModule
     }
 
 
+    private static bool IsWithin(string root, string path)
+    {
+        if (root.Length == 0)
+            return false;
+        string full = Path.GetFullPath(path);
+        string baseDir = Path.GetFullPath(root).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+        return full.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase);
+    }
+
     private static void SendPicture(HttpResponse Response, string file, int w, int h)
     {
         if (w == 0)
@@ -115,9 +124,9 @@ public class GetPictureModule : IHttpModule
             Response.TransmitFile(file);
             return;
         }
-        System.Drawing.Image image = System.Drawing.Image.FromFile(file);
-
-        Image objImage = FixedSize(image, w, h);
+        using (System.Drawing.Image image = System.Drawing.Image.FromFile(file))
+        using (Image objImage = FixedSize(image, w, h))
+        {
         MemoryStream objMemoryStream = new MemoryStream();
         objImage.Save(objMemoryStream, ImageFormat.Jpeg);
         objMemoryStream.Position = 0;
@@ -127,6 +136,7 @@ public class GetPictureModule : IHttpModule
         Response.BufferOutput = true;
         Response.BinaryWrite(objMemoryStream.ToArray());
         image.Dispose();
+        }
     }
 
 
@@ -219,9 +229,9 @@ public class GetPictureModule : IHttpModule
                 }
                 catch (Exception ex)
                 {
-                    Response.Write("ex2: " + ex.Message + "<br>(" + name + ")<br>");
+                    Response.Write("ex2: " + HttpUtility.HtmlEncode(ex.Message) + "<br>(" + HttpUtility.HtmlEncode(name) + ")<br>");
                     string newLocation;
-                    if (Directory.Exists(location + name))
+                    if (IsWithin(location, location + name) && Directory.Exists(location + name))
                         newLocation = location + name;
                     else
                         newLocation = location;
