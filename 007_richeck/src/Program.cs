@@ -1091,7 +1091,7 @@ namespace richeck
             if (table == null)
                 table = FindByFriendlyName(view, FriendlyName);
 
-            DataColumn column = table.Columns[columnName];
+            DataColumn column = table == null ? null : table.Columns[columnName];
 
             return column;
         }
@@ -1120,7 +1120,7 @@ namespace richeck
 
                                 // Only string columns have a meaningful MaxLength, so other types
                                 // are not compared.
-                                if (c.DataType == typeof(string) && c.MaxLength != item.DataSize)
+                                if (c != null && c.DataType == typeof(string) && c.MaxLength != item.DataSize)
                                     System.Console.WriteLine(dimension.Name + ": KeyColumn: " + attribute.Name + " DSV-Size = " + c.MaxLength + " KeySize " + item.ToString() + " = " + item.DataSize);
                             }
                         }
@@ -1129,7 +1129,7 @@ namespace richeck
                     //
                     // controleer de NameColumn
                     //
-                    if (attribute.NameColumn.DataType == OleDbType.WChar && attribute.NameColumn.DataSize != 0)
+                    if (attribute.NameColumn != null && attribute.NameColumn.DataType == OleDbType.WChar && attribute.NameColumn.DataSize != 0)
                     {
                         DataItem item = new DataItem();
 
@@ -1137,7 +1137,7 @@ namespace richeck
                         if (binding != null)
                         {
                             DataColumn c = CreateDataColumn(db.DataSourceViews["Logistics"], binding.TableID, binding.ColumnID);
-                            if ( c.DataType == typeof(string) && c.MaxLength != attribute.NameColumn.DataSize )
+                            if ( c != null && c.DataType == typeof(string) && c.MaxLength != attribute.NameColumn.DataSize )
                                 System.Console.WriteLine(attribute.Name + ": NameColumn: " + attribute.Name + " DSV-Size = " + c.MaxLength + " AttributeSize = " + attribute.NameColumn.DataSize);
                         }
                     }
