@@ -69,7 +69,8 @@ namespace LorvaTor
 		public void LoadLevels (Database db, string dbVersie)
 		{
 			// Haalt alle RetoureBonLevels op, waardoor we Level1 t.e.m. level3 krijgen
-			OleDbConnection nCon = new OleDbConnection();
+			using (OleDbConnection nCon = new OleDbConnection())
+			{
 			// The connection string is taken from the first data source view of the cube database,
 			// so that view must exist.
 			nCon.ConnectionString = db.DataSourceViews[0].DataSource.ConnectionString;  nCon.Open();
@@ -88,7 +89,9 @@ namespace LorvaTor
                 nCom = new OleDbCommand("select [No_], [Description], [Size] from [All$RetMerchandise Level] where [No_] > 0 group by [No_], [Description], [Size]", nCon);
             }
 
-			OleDbDataReader nRdr = nCom.ExecuteReader();
+			using (nCom)
+			using (OleDbDataReader nRdr = nCom.ExecuteReader())
+			{
 
 			int read = 0;
 			while (nRdr.Read())
@@ -105,6 +108,8 @@ namespace LorvaTor
 			if (read == 0)
 			{
 				throw new System.Exception("[navMerchandise Level] tabel is leeg !\nZorg ervoor dat deze gevuld is met de benodigde \"Merchandise Level\" gegevens vooraleer je verder kan.");
+			}
+			}
 			}
 		}
 	}
