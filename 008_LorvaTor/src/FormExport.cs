@@ -29,6 +29,7 @@ namespace LorvaTor
         private FormSqlJob          formSqlJob      = new FormSqlJob();
 
         private string              exportQuery;
+        private ReportDataSet       exportQueryDataSet;
 
 
         private WaitProgress        wait;
@@ -340,6 +341,7 @@ namespace LorvaTor
             f.ShowDialog();
             // Whatever query the dialog ends with becomes the export query.
             this.exportQuery = f.rds.DataSetQuery;
+            this.exportQueryDataSet = radioButtonDataSetIntern.Checked ? rdsTemp : null;
 
             #region Opnieuw laden externe datasets
 
@@ -567,7 +569,10 @@ EXEC dbo.sp_add_jobserver
                             return;
                         }
 
-                        rds.DataSetQuery = this.exportQuery;
+                        if (this.exportQuery != null && rds == this.exportQueryDataSet)
+                        {
+                            rds.DataSetQuery = this.exportQuery;
+                        }
                         rds.Subscribe = Subscribe;
                         dt = rds.RetrieveData(true);
                     }
@@ -587,6 +592,10 @@ EXEC dbo.sp_add_jobserver
                             }
 
                             wait.Invoke(new WaitProgress.SetClose(wait.OnClose));
+                            ribbonButtonClose.Enabled = true;
+                            ribbonButtonExport.Enabled = true;
+                            ribbonButtonQuery.Enabled = true;
+                            ribbonButtonSluiten.Enabled = true;
                             return;
                         }
 
