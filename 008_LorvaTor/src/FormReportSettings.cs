@@ -235,10 +235,11 @@ namespace LorvaTor
 
 				dt = new DataTable(table);
 				da.Fill(dt);
-				// The timestamp column is removed before binding so the grid does not show it. If
-				// the table has no such column, Remove throws and the catch disables the grid.
-				dt.Columns.Remove("timestamp");
+				// The timestamp column stays in dt for the builder commands and is hidden in the
+				// grid so it does not show. If the table has no such column, the lookup fails and
+				// the catch disables the grid.
 				dataGridViewXPRT.DataSource = dt;
+				dataGridViewXPRT.Columns["timestamp"].Visible = false;
 				dataGridViewXPRT.Enabled = true;
 
 				if (!Program.UserModus)
