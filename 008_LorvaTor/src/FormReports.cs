@@ -1799,7 +1799,7 @@ namespace LorvaTor
         /// </summary>
         private void contextMenuStrip_Opening(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            RIReport rireport = (RIReport)treeViewSSRS.SelectedNode.Tag;
+            RIReport rireport = treeViewSSRS.SelectedNode == null ? null : (RIReport)treeViewSSRS.SelectedNode.Tag;
             if (rireport == null)
             {
                 toolStripMenuItemDeploy.Enabled = false;
