@@ -256,7 +256,7 @@ namespace risetup
                     // [anaCompany] ..." and entries "A%" and "B", the row becomes two lines ending
                     // in like 'A%' and like 'B'. The entries are LIKE patterns, so % and _ act as
                     // wildcards. An empty collection turns the row into an empty string. Only the
-                    // first matching row is rewritten.
+                    // first matching row is rewritten; later matching rows are dropped.
                     index = line.IndexOf(tekst_te_zoeken, StringComparison.CurrentCultureIgnoreCase);
                     if (index != -1)
                     {
@@ -268,6 +268,10 @@ namespace risetup
                         }
                         company_in_sp_update_publication_gezet = true;
                     }
+                }
+                else if (line.IndexOf("insert [anaCompany]", StringComparison.CurrentCultureIgnoreCase) != -1)
+                {
+                    line = "";
                 }
 
                 // vervang de text van de name van de database, naar boven deze die overeenkomt
@@ -385,7 +389,8 @@ namespace risetup
 
             // Add the FileSystemAccessRule to the security settings.
             dSecurity.AddAccessRule(new FileSystemAccessRule(Account,
-                Rights, ControlType));
+                Rights, InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
+                PropagationFlags.None, ControlType));
 
             // Set the new access settings.
             dInfo.SetAccessControl(dSecurity);
