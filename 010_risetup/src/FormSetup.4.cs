@@ -144,7 +144,7 @@ namespace risetup
                         this.aantal_index_threads++;
                         // The running count goes up before the thread starts, so a tick that comes
                         // before the thread finishes never sees zero and ends the build early.
-                        this.aantal_threads++;
+                        Interlocked.Increment(ref this.aantal_threads);
                         // p is declared inside this block, so each delegate captures its own
                         // IndexPara. Capturing aantal_index_threads instead would read a counter
                         // that the next tick may already have moved.
@@ -179,7 +179,7 @@ namespace risetup
                 // A timeout of 0 lets an index build run without a time limit.
                 oledbcmd.CommandTimeout = 0;
                 oledbcmd.ExecuteNonQuery();
-                aantal_aangemaakt++;
+                Interlocked.Increment(ref aantal_aangemaakt);
             }
             catch (Exception e)
             {
@@ -193,7 +193,7 @@ namespace risetup
             form.Invoke(form.EndIndexThreadDelegate, indexPara);
             // The count drops whether the query succeeded or failed, which is what lets the tick's
             // drain check reach zero.
-            aantal_threads--;
+            Interlocked.Decrement(ref aantal_threads);
 
         }
 
