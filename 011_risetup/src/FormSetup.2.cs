@@ -57,7 +57,7 @@ begin
 	) t1
 	cross join 
 	(
-		select top 1 p.[publisher_db] as [RE_Db], s.[subscriber_db]  from [distribution].[dbo].[MSPublications] p left join [distribution].[dbo].[MSsubscriptions] s on p.[publication_id] = s.[publication_id] where left(p.[publication], 4) = 'RERI'
+		select top 1 p.[publisher_db] as [RE_Db], s.[subscriber_db]  from [distribution].[dbo].[MSPublications] p left join [distribution].[dbo].[MSsubscriptions] s on p.[publication_id] = s.[publication_id] where left(p.[publication], 4) = 'RERI' and s.[subscriber_db] = @subscr_db
 	) t2
 	where
 		t2.[subscriber_db] = @subscr_db
