@@ -10,20 +10,20 @@ using Microsoft.AnalysisServices;
 using Microsoft.AnalysisServices.Xmla;
 using Microsoft.AnalysisServices.AdomdClient;
 using System.IO;
+using System.Text.RegularExpressions;
 
 namespace risetup
 {
     public partial class FormSetup : Form
     {
         /// <summary>
-        /// Splits on every occurrence of the exact text "GO", including inside words, and runs each
+        /// Splits on lines that hold only the text "GO", and runs each
         /// piece as its own batch with SQLCommandTimeout. An exception stops the remaining batches,
         /// but earlier batches have already run.
         /// </summary>
         private void RunQuery(SqlConnection conn, string query)
         {
-            string[] separators = { "GO" };
-            string[] qs = query.Split(separators, StringSplitOptions.None);
+            string[] qs = Regex.Split(query, @"^\s*GO\s*$", RegexOptions.Multiline);
             foreach (string q in qs) {
                 // Empty pieces come from a leading, trailing or doubled "GO". Pieces holding only
                 // whitespace are still sent.
@@ -351,7 +351,7 @@ namespace risetup
                     }
                 }
                 else {
-                    this.m_company_collection.Add(this.m_company);
+                    this.m_company_collection.Add(this.comboBoxCompany.Text.Replace(".", "_"));
                 }
                 this.m_server_ri = this.comboBoxServerRI.Text;
                 this.m_olap_ri = this.comboBoxAnalysisRI.Text;
@@ -403,11 +403,18 @@ namespace risetup
             // while the worker's own connection stays busy.
             if (xmla_session != null) {
                 XmlaClient conn = new XmlaClient();
-                conn.Connect(this.m_server_ri);
-                String response = String.Empty;
-                String cancelCmd = String.Format(CANCEL_TEMPLATE, "<SessionID>" + xmla_session + "</SessionID>");
-                conn.Execute(cancelCmd, String.Empty, out response, false, true);
-                conn.Disconnect();
+                try {
+                    conn.Connect(this.m_server_ri);
+                    String response = String.Empty;
+                    String cancelCmd = String.Format(CANCEL_TEMPLATE, "<SessionID>" + xmla_session + "</SessionID>");
+                    conn.Execute(cancelCmd, String.Empty, out response, false, true);
+                }
+                catch (Exception except) {
+                    MessageBox.Show(except.Message);
+                }
+                finally {
+                    try { conn.Disconnect(); } catch (Exception) { }
+                }
             }
             // CancelAsync only raises a flag that the worker must check. The steps below stop the
             // server-side work and wake the worker.
@@ -452,6 +459,7 @@ namespace risetup
                     if (conn2.State == ConnectionState.Open)
                         conn2.Close();
                 }
+                ((AutoResetEvent)waitHandles[0]).Set();
                 MessageBox.Show(except.Message);
             }
         }
@@ -635,8 +643,9 @@ namespace risetup
                 throw except;
             }
             // Retries the whole block. An error raised from sp_is_sqlagent_starting means the
-            // agent is still coming up; it is retried at once, without delay and without limit.
+            // agent is still coming up; it is retried once a second, about 30 times at most.
             // Any other error ends the step.
+            int retries = 0;
             for (; ; ) {
                 try {
                     if (this.m_type_server == RITypeServer.RIStandAlone) {
@@ -657,7 +666,10 @@ namespace risetup
                     break;
                 }
                 catch (SqlException e) {
-                    if (e.Procedure == "sp_is_sqlagent_starting") continue;
+                    if (e.Procedure == "sp_is_sqlagent_starting" && retries++ < 30) {
+                        System.Threading.Thread.Sleep(1000);
+                        continue;
+                    }
                     if (conn.State == ConnectionState.Open)
                         conn.Close();
                     throw e;
