@@ -1419,11 +1419,12 @@ namespace LorvaTor
             ribbon.Enabled = true;
 
             // Resets the colour of every node with a depth-first walk from the first root node.
-            // The tree must hold at least that root node, which Refresh adds.
-            System.Windows.Forms.TreeNode node = treeViewSSRS.Nodes[0];
+            // An empty tree, left by a failed cube connection, is passed over.
+            System.Windows.Forms.TreeNode node = treeViewSSRS.Nodes.Count > 0 ? treeViewSSRS.Nodes[0] : null;
             do
             {
-                node.ForeColor = Color.FromKnownColor(KnownColor.ControlText);
+                if (node != null)
+                    node.ForeColor = Color.FromKnownColor(KnownColor.ControlText);
                 node = NextNode(node);
             } while (node != null);
 
