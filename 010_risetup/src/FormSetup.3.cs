@@ -765,7 +765,7 @@ namespace risetup
 																&& n != ".\\sp_create_mw_indexes.sql"
 																&& n != ".\\sp_create_benchmark.sql")
 															{
-																name_sp = f.Replace(".sql", "");
+																name_sp = System.IO.Path.GetFileNameWithoutExtension(f);
 																file_sp = f;
 																if (!this.InstallSP(sqlConnection, f, name_sp))
 																{

@@ -728,7 +728,7 @@ namespace risetup
                                         continue;
                                     }
                                     file = filename;
-                                    sp = filename.Replace(".sql", "");
+                                    sp = Path.GetFileNameWithoutExtension(filename);
                                     if (!InstallSP(conn, filename, sp))
                                     {
                                         failed = true;
