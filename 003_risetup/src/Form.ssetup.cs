@@ -38,9 +38,8 @@ namespace risetup
                     privacy_level = "Connect";
                 }
 
-                const string conn_temp = @"Provider={2};Cache Authentication=False;Persist Security Info=True;User ID='';Initial Catalog={0};Data Source={1};Impersonation Level=Impersonate;Location=;Mode=ReadWrite;Protection Level={2};Auto Synch Period=20000;Default Isolation Mode=0;Default MDX Visual Mode=0;MDX Compatibility=0;MDX Unique Name Style=0;Non Empty Threshold=0;SQLQueryMode=Calculated;Safety Options=2;Secured Cell Value=0;SQL Compatibility=0;Compression Level=0;Real Time Olap=False;Packet Size=4096";
-                // The template has only placeholders {0} to {2}, so MSOLAP is ignored and the
-                // Provider slot receives privacy_level too. Initial Catalog is left empty.
+                const string conn_temp = @"Provider={3};Cache Authentication=False;Persist Security Info=True;User ID='';Initial Catalog={0};Data Source={1};Impersonation Level=Impersonate;Location=;Mode=ReadWrite;Protection Level={2};Auto Synch Period=20000;Default Isolation Mode=0;Default MDX Visual Mode=0;MDX Compatibility=0;MDX Unique Name Style=0;Non Empty Threshold=0;SQLQueryMode=Calculated;Safety Options=2;Secured Cell Value=0;SQL Compatibility=0;Compression Level=0;Real Time Olap=False;Packet Size=4096";
+                // Initial Catalog is left empty.
                 conn_str = string.Format(conn_temp, "", m_server_ri, privacy_level, MSOLAP);
 
                 server = new Server();
