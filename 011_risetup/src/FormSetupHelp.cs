@@ -138,7 +138,7 @@ namespace risetup
                     // Both counters are raised here, before the thread starts, so the next tick
                     // already sees the slot as taken.
                     aantal_index_threads++;
-                    aantal_threads++;
+                    System.Threading.Interlocked.Increment(ref aantal_threads);
 
                     System.Threading.Thread t = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(IndexThread));
                     t.Start(i);
@@ -171,7 +171,7 @@ namespace risetup
                 ocmd.CommandTimeout = 0;
                 
                 ocmd.ExecuteNonQuery();
-                aantal_aangemaakt++;
+                System.Threading.Interlocked.Increment(ref aantal_aangemaakt);
             }
             catch (Exception ex)
             {
@@ -183,7 +183,7 @@ namespace risetup
             form.Invoke(form.EndIndexThreadDelegate, i);
             // The count drops only after the end of this index has been reported on the form. The
             // tick therefore sees zero running threads only once every result has been shown.
-            aantal_threads--;
+            System.Threading.Interlocked.Decrement(ref aantal_threads);
         }
 
         /// <summary>
