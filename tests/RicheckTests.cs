@@ -128,6 +128,7 @@ public class RicheckTests : IDisposable
         List<string> messages = new List<string>();
         string output = Check(false, messages);
 
+        // [Article Key]'s name column is one that the data source view lacks: it is passed over
         Assert.Contains("Article: KeyColumn: Article Code DSV-Size = 20 KeySize dbo_Article.ArticleCode = 30", output);
         Assert.Contains("Article: NameColumn: Article Code DSV-Size = 100 AttributeSize = 60", output);
         Assert.Contains("Scan calculations: ..", output);

@@ -968,7 +968,7 @@ namespace richeck
 
         /// <summary>
         /// Looks the table up first by DSV table name and then by friendly name, and returns the
-        /// named column from it.
+        /// named column from it, or null when the view holds no such table or column.
         /// </summary>
         static DataColumn CreateDataColumn(DataSourceView view, String FriendlyName,
                           String columnName)
@@ -979,7 +979,7 @@ namespace richeck
                 tbl = FindByFriendlyName(view, FriendlyName);
             }
 
-            DataColumn col = tbl.Columns[columnName];
+            DataColumn col = tbl == null ? null : tbl.Columns[columnName];
             return col;
         }
         /// <summary>
@@ -1008,7 +1008,7 @@ namespace richeck
                             ColumnBinding col = (ColumnBinding)key.Source;
                             DataColumn dsv_col = CreateDataColumn(db.DataSourceViews["Logistics"], col.TableID, col.ColumnID);
                             // Only string columns carry a MaxLength worth comparing.
-                            if (dsv_col.DataType == typeof(string) && (dsv_col.MaxLength != key.DataSize))
+                            if (dsv_col != null && dsv_col.DataType == typeof(string) && (dsv_col.MaxLength != key.DataSize))
                             {
                                 // DataSize differs from DataSourceView
                                 Console.WriteLine(dim.Name + ": KeyColumn: " + att.Name + " DSV-Size = " + dsv_col.MaxLength.ToString() + " KeySize " + key.ToString() + " = " + key.DataSize.ToString());
@@ -1025,7 +1025,7 @@ namespace richeck
                         {
                             ColumnBinding col = (ColumnBinding)att.NameColumn.Source;
                             DataColumn dsv_col = CreateDataColumn(db.DataSourceViews["Logistics"], col.TableID, col.ColumnID);
-                            if (dsv_col.DataType == typeof(string) && (dsv_col.MaxLength != att.NameColumn.DataSize))
+                            if (dsv_col != null && dsv_col.DataType == typeof(string) && (dsv_col.MaxLength != att.NameColumn.DataSize))
                             {
                                 // DataSize differs from DataSourceView
                                 Console.WriteLine(dim.Name + ": NameColumn: " + att.Name + " DSV-Size = " + dsv_col.MaxLength.ToString() + " AttributeSize = " + att.NameColumn.DataSize.ToString());
