@@ -494,7 +494,7 @@ namespace risetup
                     // is passed as DBNull instead.
                     cmd.Parameters.AddWithValue("@db", (object)m_db_re ?? DBNull.Value);
                     SqlDataReader r = cmd.ExecuteReader();
-                    if (r.Read())
+                    if (r.Read() && !r.IsDBNull(0))
                     {
                         collation = "COLLATE " + (string)r[0];
                     }
