@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
 
@@ -26,16 +27,15 @@ namespace risetup
   {
 
   /// <summary>
-  /// Splits the script on every occurrence of the uppercase text "GO", not only on lines that hold
-  /// nothing else, then runs each batch in order on the caller's open connection. A section that is
+  /// Splits the script on the lines that hold only the text "GO", then runs each batch in order on
+  /// the caller's open connection. A section that is
   /// empty is skipped, but one holding only whitespace or line breaks is still sent. The first
   /// failing batch throws, and the batches after it are not run.
   /// </summary>
   private void RunQuery(SqlConnection conn, String query)
   {
 
-    string[] chDelimiters = { "GO" };
-    String[] querySections = query.Split(chDelimiters, StringSplitOptions.None);
+    String[] querySections = Regex.Split(query, @"^\s*GO\s*$", RegexOptions.Multiline);
 
     foreach (String strTxt in querySections)
     {
@@ -57,8 +57,7 @@ namespace risetup
         return;
 
       string query = File.ReadAllText(file);
-      string[] chDelimiters = { "GO" };
-      String[] querySections = query.Split(chDelimiters, StringSplitOptions.None);
+      String[] querySections = Regex.Split(query, @"^\s*GO\s*$", RegexOptions.Multiline);
 
       foreach (String strTxt in querySections)
       {

@@ -8,6 +8,7 @@ using System.IO;
 using System.Management;
 using System.Security.Cryptography;
 using System.Security.Principal;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -857,13 +858,10 @@ namespace risetup {
 					command.CommandTimeout = SQLCommandTimeout;
 					command.ExecuteNonQuery();
 				} else {
-					// The split is on every occurrence of the uppercase text GO, not only on lines
-					// holding it alone, so a script must not contain GO inside an identifier,
-					// string or word such as GOTO. Empty pieces are skipped. The first failing
-					// batch stops the rest, stores its message in RunQuerySilentExceptionMessage
-					// and returns false.
-					string[] separators = { "GO" };
-					string[] commands = query.Split(separators, StringSplitOptions.None);
+					// The split is on the lines holding only GO. Empty pieces are skipped. The
+					// first failing batch stops the rest, stores its message in
+					// RunQuerySilentExceptionMessage and returns false.
+					string[] commands = Regex.Split(query, @"^\s*GO\s*$", RegexOptions.Multiline);
 					foreach (string node in commands) {
 						if (node.Length == 0) {
 							continue;
@@ -894,8 +892,7 @@ namespace risetup {
 		private void RunQueryEdit(SqlConnection conn, string query, string surrogateQuery) {
 			while (true) {
 				try {
-					string[] separators = { "GO" };
-					string[] commands = query.Split(separators, StringSplitOptions.None);
+					string[] commands = Regex.Split(query, @"^\s*GO\s*$", RegexOptions.Multiline);
 					foreach (string node in commands) {
 						if (node.Length == 0) {
 							continue;
@@ -936,8 +933,7 @@ namespace risetup {
 		/// </summary>
 		private bool RunQueryEdit_sp_create(SqlConnection conn, string query) {
 			try {
-				string[] separators = { "GO" };
-				string[] commands = query.Split(separators, StringSplitOptions.None);
+				string[] commands = Regex.Split(query, @"^\s*GO\s*$", RegexOptions.Multiline);
 				foreach (string node in commands) {
 					if (node.Length == 0) {
 						continue;
@@ -967,8 +963,7 @@ namespace risetup {
 		/// </summary>
 		private int RunQueryCountRecords(SqlConnection conn, string query) {
 			int ret = 0;
-			string[] separators = { "GO" };
-			string[] commands = query.Split(separators, StringSplitOptions.None);
+			string[] commands = Regex.Split(query, @"^\s*GO\s*$", RegexOptions.Multiline);
 			foreach (string node in commands) {
 				if (node.Length == 0) {
 					continue;

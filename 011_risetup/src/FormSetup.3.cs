@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
+using System.Text.RegularExpressions;
 using Microsoft.Win32;
 using System.Data.SqlClient;
 using Microsoft.SqlServer.Management.Smo;
@@ -924,13 +925,10 @@ namespace risetup
                 }
                 else
                 {
-                    string[] separators = new string[1];
-                    separators[0] = "GO";
-                    // Splitting on "GO" is a plain substring match, not a batch-separator parse,
-                    // so any identifier, string or comment containing the uppercase letters GO is
-                    // also cut there; lowercase "go" is not split at all. Empty pieces are
-                    // skipped, but pieces holding only whitespace are still sent to the server.
-                    string[] statements = query.Split(separators, StringSplitOptions.None);
+                    // The split is on the lines holding only the uppercase text GO; lowercase
+                    // "go" is not split at all. Empty pieces are skipped, but pieces holding only
+                    // whitespace are still sent to the server.
+                    string[] statements = Regex.Split(query, @"^\s*GO\s*$", RegexOptions.Multiline);
                     foreach (string element in statements)
                     {
                         if (element.Length == 0)
@@ -962,12 +960,10 @@ namespace risetup
             {
                 try
                 {
-                    string[] separators = new string[1];
-                    separators[0] = "GO";
-                    // Same substring split on "GO" as in RunQuerySilent; every pass through the
+                    // Same split on "GO" lines as in RunQuerySilent; every pass through the
                     // loop re-splits the same query text, so a retry resends all batches,
                     // including those that already succeeded before the error.
-                    string[] statements = query.Split(separators, StringSplitOptions.None);
+                    string[] statements = Regex.Split(query, @"^\s*GO\s*$", RegexOptions.Multiline);
                     foreach (string element in statements)
                     {
                         if (element.Length == 0)
@@ -1017,9 +1013,7 @@ namespace risetup
         {
             try
             {
-                string[] separators = new string[1];
-                separators[0] = "GO";
-                string[] statements = query.Split(separators, StringSplitOptions.None);
+                string[] statements = Regex.Split(query, @"^\s*GO\s*$", RegexOptions.Multiline);
                 foreach (string element in statements)
                 {
                     if (element.Length == 0)
@@ -1060,9 +1054,7 @@ namespace risetup
             // Batches that return no result set add nothing.
             int reccount = 0;
 
-            string[] separators = new string[1];
-            separators[0] = "GO";
-            string[] statements = query.Split(separators, StringSplitOptions.None);
+            string[] statements = Regex.Split(query, @"^\s*GO\s*$", RegexOptions.Multiline);
             foreach (string element in statements)
             {
                 if (element.Length == 0)

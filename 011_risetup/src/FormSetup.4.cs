@@ -41,8 +41,7 @@ namespace risetup
 
             string scriptsql = File.ReadAllText(file);
 
-            string[] separators = { "GO" };
-            string[] qs = scriptsql.Split(separators, StringSplitOptions.None);
+            string[] qs = Regex.Split(scriptsql, @"^\s*GO\s*$", RegexOptions.Multiline);
             foreach (string q in qs) {
                 if (q.Length == 0) continue;
                 SqlCommand comm = new SqlCommand(q, conn);
