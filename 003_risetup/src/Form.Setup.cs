@@ -480,11 +480,21 @@ namespace risetup
         if (xmla_session != null)
         {
           XmlaClient c = new XmlaClient();
-          c.Connect(m_server_ri);
-          string serror = string.Empty;
-          string scmd = string.Format(CANCEL_TEMPLATE, "<SessionID>" + xmla_session + "</SessionID>");
-          c.Execute(scmd, string.Empty, out serror, false, true);
-          c.Disconnect();
+          try
+          {
+            c.Connect(m_server_ri);
+            string serror = string.Empty;
+            string scmd = string.Format(CANCEL_TEMPLATE, "<SessionID>" + xmla_session + "</SessionID>");
+            c.Execute(scmd, string.Empty, out serror, false, true);
+          }
+          catch (Exception ex)
+          {
+            MessageBox.Show(ex.Message);
+          }
+          finally
+          {
+            try { c.Disconnect(); } catch (Exception) { }
+          }
         }
         backgroundWorker.CancelAsync();
 
@@ -544,6 +554,7 @@ namespace risetup
           if (conn != null && conn.State == ConnectionState.Open)
             conn.Close();
 
+          ((AutoResetEvent)waitHandles[0]).Set();
           MessageBox.Show(ex.Message);
         }
       }
@@ -801,7 +812,8 @@ namespace risetup
         throw (e);
       }
 
-      // don't stop when fail
+      // don't stop when fail: an agent still starting is retried once a second, about 30 times at most
+      int retries = 0;
       while(true)
       {
         try
@@ -830,8 +842,11 @@ namespace risetup
         }
         catch (SqlException sql)
         {
-          if (sql.Procedure == "sp_is_sqlagent_starting")
+          if (sql.Procedure == "sp_is_sqlagent_starting" && retries++ < 30)
+          {
+            Thread.Sleep(1000);
             continue; // SQL Server may be restarted
+          }
 
           if (conn.State == ConnectionState.Open)
             conn.Close();
