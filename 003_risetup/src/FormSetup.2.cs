@@ -317,7 +317,7 @@ namespace risetup {
 									richTextBoxOutput.Text = "Snapshot Agent Status :\r\n" + (string)sqlReader["s_comments"];
 								}
 								if (!(sqlReader["l_status"] is DBNull) && ((string)sqlReader["l_status"] == "Fail")) {
-									richTextBoxOutput.Text = "Log Reader Agent Status :\r\n" + (string)sqlReader["l_comments"];
+									richTextBoxOutput.Text = "Log Reader Agent Status :\r\n" + sqlReader["l_comments"].ToString();
 								}
 								timer.Stop();
 								timer.Enabled = false;
@@ -337,7 +337,7 @@ namespace risetup {
 								(string)sqlReader["Status"] == "Start" || (string)sqlReader["Status"] == "Retry")) {
 								richTextBoxOutput.Text = "Synchronisation Status :\r\n" + (string)sqlReader["message"];
 							} else if (!(sqlReader["Status"] is DBNull) && ((string)sqlReader["Status"] == "Fail")) {
-								richTextBoxOutput.Text = "Snapshot Agent Status :\r\n" + (string)sqlReader["message"];
+								richTextBoxOutput.Text = "Snapshot Agent Status :\r\n" + sqlReader["message"].ToString();
 								timer.Stop();
 								timer.Enabled = false;
 								richTextBoxOutput.Text = (string)output_save;
@@ -345,7 +345,7 @@ namespace risetup {
 								autoEvent.Set();
 							} else {
 								if (!(sqlReader["Status"] is DBNull) && ((string)sqlReader["Status"] == "Fail")) {
-									richTextBoxOutput.Text = "Snapshot Agent Status :\r\n" + (string)sqlReader["message"];
+									richTextBoxOutput.Text = "Snapshot Agent Status :\r\n" + sqlReader["message"].ToString();
 								}
 								timer.Stop();
 								timer.Enabled = false;

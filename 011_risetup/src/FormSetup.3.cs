@@ -326,7 +326,7 @@ namespace risetup
                             // worker without checking the log reader agent for that row.
                             if (!(reader["s_status"] is DBNull) && (string)reader["s_status"] == "Fail")
                             {
-                                richTextBoxOutput.Text = "Snapshot Agent Status :\r\n" + (string)reader["s_comments"];
+                                richTextBoxOutput.Text = "Snapshot Agent Status :\r\n" + reader["s_comments"].ToString();
 
                                 timer.Stop();
                                 timer.Enabled = false;
@@ -345,7 +345,7 @@ namespace risetup
                                     continue;
                                 }
                             if (!(reader["l_status"] is DBNull) && (string)reader["l_status"] == "Fail")
-                                richTextBoxOutput.Text = "Log Reader Agent Status :\r\n" + (string)reader["l_comments"];
+                                richTextBoxOutput.Text = "Log Reader Agent Status :\r\n" + reader["l_comments"].ToString();
 
                             // Reached when neither agent is still running, whether the log reader
                             // succeeded or failed; either way polling stops and the worker is
@@ -384,7 +384,7 @@ namespace risetup
                             // A failed distribution agent is labelled as snapshot agent status in
                             // the output; the worker is released the same way as on success.
                             if (!(reader["Status"] is DBNull) && (string)reader["Status"] == "Fail")
-                                richTextBoxOutput.Text = "Snapshot Agent Status :\r\n" + (string)reader["message"];
+                                richTextBoxOutput.Text = "Snapshot Agent Status :\r\n" + reader["message"].ToString();
 
                             timer.Stop();
                             timer.Enabled = false;
