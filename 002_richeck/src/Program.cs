@@ -214,7 +214,7 @@ namespace richeck
                         // The mapping makes FillSchema fill the DSV table named "dbo_" + source
                         // name, instead of creating a new table called "Table".
                         adapter.TableMappings.Add("Table", "dbo_" + tablename);
-                        adapter.FillSchema((DataSet)view.Schema, SchemaType.Mapped);
+                        adapter.FillSchema(view.Schema, SchemaType.Mapped);
                         tbl.AcceptChanges();
 
                     }
@@ -265,24 +265,24 @@ namespace richeck
                                 if (!mergedb.DataSourceViews[view.ID].Schema.Tables.Contains(tbl.TableName))
                                 {
                                     // tables
-                                    string oracletable = (string)tbl.ExtendedProperties["DbTableName"];
+                                    string tablename = (string)tbl.ExtendedProperties["DbTableName"];
                                     // A table with no DbTableName cannot be read from the source,
                                     // so it is not added.
-                                    if (oracletable != null)
+                                    if (tablename != null)
                                     {
                                         // The new table is registered as a dbo view, and its
                                         // columns are then loaded from the source through the same
                                         // "dbo_" mapping.
-                                        DataTable newtbl = mergedb.DataSourceViews[view.ID].Schema.Tables.Add("dbo_" + oracletable);
+                                        DataTable newtbl = mergedb.DataSourceViews[view.ID].Schema.Tables.Add("dbo_" + tablename);
                                         newtbl.ExtendedProperties.Add("TableType", "View");
                                         newtbl.ExtendedProperties.Add("DbSchemaName", "dbo");
-                                        newtbl.ExtendedProperties.Add("DbTableName", oracletable);
-                                        newtbl.ExtendedProperties.Add("FriendlyName", oracletable);
+                                        newtbl.ExtendedProperties.Add("DbTableName", tablename);
+                                        newtbl.ExtendedProperties.Add("FriendlyName", tablename);
 
-                                        string selstr = "select * from [" + oracletable.Replace("]", "]]") + "]";
+                                        string selstr = "select * from [" + tablename.Replace("]", "]]") + "]";
                                         OleDbDataAdapter adapter = new OleDbDataAdapter(selstr, conn);
-                                        adapter.TableMappings.Add("Table", "dbo_" + oracletable);
-                                        adapter.FillSchema((DataSet)mergedb.DataSourceViews[view.ID].Schema, SchemaType.Mapped);
+                                        adapter.TableMappings.Add("Table", "dbo_" + tablename);
+                                        adapter.FillSchema(mergedb.DataSourceViews[view.ID].Schema, SchemaType.Mapped);
                                         newtbl.AcceptChanges();
                                         Console.WriteLine("Add DataSourceView Table [{0}]", tbl.TableName);
                                         update = true;
@@ -297,8 +297,8 @@ namespace richeck
                                         {
                                             if (!mergedb.DataSourceViews[view.ID].Schema.Tables[tbl.TableName].Columns.Contains(col.ColumnName))
                                             {
-                                                string iscomputed = (string)col.ExtendedProperties["ComputedColumnExpression"];
-                                                if (iscomputed != null)
+                                                string computedExpression = (string)col.ExtendedProperties["ComputedColumnExpression"];
+                                                if (computedExpression != null)
                                                 {
                                                     DataColumn newcol = new DataColumn(col.ColumnName, col.DataType, col.Expression, col.ColumnMapping);
                                                     newcol.ExtendedProperties.Add("IsLogical", col.ExtendedProperties["IsLogical"]);
@@ -827,17 +827,17 @@ namespace richeck
                             Console.WriteLine();
                             foreach (Calc calc1 in coll1)
                             {
-                                bool kweweg = false;
+                                bool found = false;
                                 foreach (Calc calc2 in coll2)
                                 {
                                     if (calc1.name == calc2.name)
                                     {
-                                        kweweg = true;
+                                        found = true;
                                         break;
                                     }
                                 }
 
-                                if (!kweweg)
+                                if (!found)
                                 {
                                     Microsoft.AnalysisServices.Command c = mergedb.Cubes[cube.ID].MdxScripts[script.ID].Commands[0];
                                     // A missing calculation is appended to the end of the target's
@@ -970,7 +970,7 @@ namespace richeck
         /// Looks the table up first by DSV table name and then by friendly name, and returns the
         /// named column from it, or null when the view holds no such table or column.
         /// </summary>
-        static DataColumn CreateDataColumn(DataSourceView view, String FriendlyName,
+        static DataColumn FindDataColumn(DataSourceView view, String FriendlyName,
                           String columnName)
         {
             DataTable tbl = view.Schema.Tables[FriendlyName];
@@ -979,8 +979,7 @@ namespace richeck
                 tbl = FindByFriendlyName(view, FriendlyName);
             }
 
-            DataColumn col = tbl == null ? null : tbl.Columns[columnName];
-            return col;
+            return tbl == null ? null : tbl.Columns[columnName];
         }
         /// <summary>
         /// Prints every string key or name column whose DataSize differs from the MaxLength of its
@@ -1006,7 +1005,7 @@ namespace richeck
                         if (key.Source is ColumnBinding)
                         {
                             ColumnBinding col = (ColumnBinding)key.Source;
-                            DataColumn dsv_col = CreateDataColumn(db.DataSourceViews["Logistics"], col.TableID, col.ColumnID);
+                            DataColumn dsv_col = FindDataColumn(db.DataSourceViews["Logistics"], col.TableID, col.ColumnID);
                             // Only string columns carry a MaxLength worth comparing.
                             if (dsv_col != null && dsv_col.DataType == typeof(string) && (dsv_col.MaxLength != key.DataSize))
                             {
@@ -1020,11 +1019,10 @@ namespace richeck
                     if (att.NameColumn != null && att.NameColumn.DataType == System.Data.OleDb.OleDbType.WChar && att.NameColumn.DataSize != 0)
                     {
                         // get this from DataSourceView
-                        DataItem ni = new DataItem();
                         if (att.NameColumn.Source is ColumnBinding)
                         {
                             ColumnBinding col = (ColumnBinding)att.NameColumn.Source;
-                            DataColumn dsv_col = CreateDataColumn(db.DataSourceViews["Logistics"], col.TableID, col.ColumnID);
+                            DataColumn dsv_col = FindDataColumn(db.DataSourceViews["Logistics"], col.TableID, col.ColumnID);
                             if (dsv_col != null && dsv_col.DataType == typeof(string) && (dsv_col.MaxLength != att.NameColumn.DataSize))
                             {
                                 // DataSize differs from DataSourceView
@@ -1165,11 +1163,11 @@ namespace richeck
             ScanScript(db.Cubes["Logistics"].DefaultMdxScript.Commands[0].Text, coll1);
             foreach (Calc calc1 in coll1)
             {
-                bool invisible = false;
+                bool visible = false;
 
                 if (calc1.text.ToUpper().Contains("VISIBLE = 1"))
                 {
-                    invisible = true;
+                    visible = true;
                 }
 
                 fieldcaption = string.Format("[Measures].[{0}]", calc1.name);
@@ -1178,7 +1176,7 @@ namespace richeck
                 fieldcaptionupper = fieldcaption.ToUpper();
                 if (!fieldsVisible.ContainsKey(fieldcaptionupper))
                 {
-                    fieldsVisible.Add(fieldcaption.ToUpper(), invisible);
+                    fieldsVisible.Add(fieldcaption.ToUpper(), visible);
                 }
             }
 
@@ -1256,15 +1254,14 @@ namespace richeck
                 Console.Write("Scan value: " + cubefield);
                 try
                 {
-                    bool valueborrelt = false;
+                    bool found = false;
                     // The value is placed on the column axis of the "Logistics" cube. If a row can
                     // be read, the member exists.
-                    string s_query = string.Format(mdx_member_present_fmt, cubefield);
-                    AdomdCommand cmd = new AdomdCommand(s_query, connection);
+                    AdomdCommand cmd = new AdomdCommand(string.Format(mdx_member_present_fmt, cubefield), connection);
                     AdomdDataReader r = cmd.ExecuteReader();
                     if (r.Read())
                     {
-                        valueborrelt = true;
+                        found = true;
                         Console.WriteLine(" --> Okee.");
                     }
                     else
@@ -1273,7 +1270,7 @@ namespace richeck
                         Console.WriteLine();
                     }
                     r.Close();
-                    return valueborrelt;
+                    return found;
                 }
                 catch (Exception)
                 {
@@ -1286,8 +1283,7 @@ namespace richeck
             if (fieldsVisible.ContainsKey(cubefield.ToUpper()))
             {
                 string k = cubefield.ToUpper();
-                bool v = fieldsVisible[k];
-                if (!v)
+                if (!fieldsVisible[k])
                 {
                     Console.WriteLine("Report: " + xmlfile);
                     Console.WriteLine("Invisible   --> " + cubefield);
