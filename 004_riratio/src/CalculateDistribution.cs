@@ -38,7 +38,7 @@ public class CalculateDistribution
     {
         // Clearing result lets the same instance be recalculated, but InitTables must have run
         // first or result is null.
-        Array.Clear(result, 0, (int)result.Length);
+        Array.Clear(result, 0, result.Length);
         totRatio = 0;
         for (int i = 0; i < dim; i++) {
             totRatio += ratio[i];
@@ -84,7 +84,7 @@ public class CalculateDistribution
         result = new long[dim];
         pivot = new long[dim];
         ratio = new long[dim];
-        Array.Clear(pivot, 0, (int)pivot.Length);
+        Array.Clear(pivot, 0, pivot.Length);
     }
 
 	void FindPivot(out int selIndex)
@@ -177,11 +177,11 @@ public class CalculateDistribution
 
     private double Factor(long numerator, long denominator, int digits)
     {
-        double result;
+        double quotient;
         // With digits 1, div is 10 and the quotient is cut, not rounded, to one decimal place.
         double div = Math.Pow(10, digits);
-        result = (double)numerator / (double)denominator;
-        result = Math.Truncate(result * div) / div;
-        return result;
+        quotient = (double)numerator / (double)denominator;
+        quotient = Math.Truncate(quotient * div) / div;
+        return quotient;
     }
 }

@@ -105,10 +105,9 @@ namespace riratio
 
             public string GetUpdateCmd()
             {
-                string result = string.Format(
+                return string.Format(
 "update {0} set [Order Quantity] = {1} where [Entry No_] = {2}",
                     Program.purchase_vv_table, this.order_qty, this.entry_no);
-                return result;
             }
         }
 
@@ -148,8 +147,7 @@ namespace riratio
         private static string ElapsedTime()
         {
             TimeSpan ts = DateTime.Now - startTime;
-            string result = ts.Hours.ToString("00") + ":" + ts.Minutes.ToString("00") + ":" + ts.Seconds.ToString("00");
-            return result;
+            return ts.Hours.ToString("00") + ":" + ts.Minutes.ToString("00") + ":" + ts.Seconds.ToString("00");
         }
 
         private static void LogEvent(string message)
@@ -224,22 +222,21 @@ namespace riratio
                 prev_entry = -1;
                 long entry_no = -1;
                 long group_no = -1;
-                long prev_entry_no = -1;
+                long prev_group_no = -1;
                 while (reader.Read())
                 {
                     entry_no = (long)reader["Entry No_"];
                     group_no = (long)reader["Group No_"];
                     int ratio_qty = (int)reader["Allocated Quantity"];
                     int order_qty = (int)reader["PO_Quantity_distribution"];
-                    // prev_entry_no holds the previous Group No_, so the collected list is
-                    // distributed each time the group changes.
-                    if (prev_entry_no != group_no)
+                    // The collected list is distributed each time the group changes.
+                    if (prev_group_no != group_no)
                     {
                         FlushRatio(ref list, ref connection);
                     }
                     list.Add(new vvrecord(entry_no, group_no, order_qty, ratio_qty));
                     count++;
-                    prev_entry_no = group_no;
+                    prev_group_no = group_no;
                 }
                 // The last group has no following row to trigger it, so it is flushed here, and
                 // the null call then writes the pending run and sends the rest.
