@@ -44,9 +44,9 @@ public class GetPictureModule : IHttpModule
 	        string[] directories = System.IO.Directory.GetDirectories(folder, "*.*");
 	        foreach (string name in directories)
 	            context.Response.Write("directory: <A href=\"http://"+name+"\">"+name+"</a><br>");
-	        string[] dirs = System.IO.Directory.GetFiles(folder, "*.*");
-	        foreach (string dir in dirs)
-	            context.Response.Write("file: <A href=\"" + dir + "\">" + dir + "</a><br>");
+	        string[] files = System.IO.Directory.GetFiles(folder, "*.*");
+	        foreach (string file in files)
+	            context.Response.Write("file: <A href=\"" + file + "\">" + file + "</a><br>");
 		}
 		catch (Exception ex)
 		{
@@ -61,8 +61,8 @@ public class GetPictureModule : IHttpModule
 
     private static Image FixedSize(Image imgPhoto, int Width, int Height)
     {
-        int sourceWidth = Convert.ToInt32(imgPhoto.Width.ToString());
-        int sourceHeight = Convert.ToInt32(imgPhoto.Height.ToString());
+        int sourceWidth = imgPhoto.Width;
+        int sourceHeight = imgPhoto.Height;
         int sourceX = 0;
         int sourceY = 0;
         int destX = 0;
@@ -91,7 +91,7 @@ public class GetPictureModule : IHttpModule
         Bitmap bmPhoto = new Bitmap(Width, Height, PixelFormat.Format24bppRgb);
         bmPhoto.SetResolution(imgPhoto.HorizontalResolution, imgPhoto.VerticalResolution);
 
-        Graphics grPhoto = Graphics.FromImage((Image)bmPhoto);
+        Graphics grPhoto = Graphics.FromImage(bmPhoto);
         grPhoto.Clear(Color.White);
         grPhoto.InterpolationMode = InterpolationMode.HighQualityBicubic;
 
@@ -159,17 +159,17 @@ public class GetPictureModule : IHttpModule
         int w = 200;
         int h = 200;
 
-        System.Configuration.Configuration rootWebConfig1 =
+        System.Configuration.Configuration webConfig =
                         System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration(Request.ApplicationPath);
-        if (rootWebConfig1.AppSettings.Settings.Count > 0)
+        if (webConfig.AppSettings.Settings.Count > 0)
         {
-            System.Configuration.KeyValueConfigurationElement customSetting = rootWebConfig1.AppSettings.Settings["location"];
-            if (customSetting != null)
-                location = customSetting.Value;
-            System.Configuration.KeyValueConfigurationElement width = rootWebConfig1.AppSettings.Settings["width"];
+            System.Configuration.KeyValueConfigurationElement locationSetting = webConfig.AppSettings.Settings["location"];
+            if (locationSetting != null)
+                location = locationSetting.Value;
+            System.Configuration.KeyValueConfigurationElement width = webConfig.AppSettings.Settings["width"];
             if (width != null)
                 w = Convert.ToInt32(width.Value);
-            System.Configuration.KeyValueConfigurationElement height = rootWebConfig1.AppSettings.Settings["height"];
+            System.Configuration.KeyValueConfigurationElement height = webConfig.AppSettings.Settings["height"];
             if (height != null)
                 h = Convert.ToInt32(height.Value);
 
@@ -178,8 +178,8 @@ public class GetPictureModule : IHttpModule
         NameValueCollection coll = Request.QueryString;
         String name = null;
         // Get names of all keys into a string array.
-        String[] arr1 = coll.AllKeys;
-        if (arr1.Length == 0 && context.Request.FilePath.ToUpper() != "/DEFAULT.ASPX")
+        String[] keys = coll.AllKeys;
+        if (keys.Length == 0 && context.Request.FilePath.ToUpper() != "/DEFAULT.ASPX")
         {
             name = context.Request.PhysicalPath;
             if (context.Request.FilePath.ToUpper().Contains(".JPGLARGE"))
@@ -203,17 +203,17 @@ public class GetPictureModule : IHttpModule
 
         try
         {
-            foreach (String s in arr1)
+            foreach (String s in keys)
             {
-                String[] arr2 = coll.GetValues(s);
+                String[] values = coll.GetValues(s);
                 if (s == null)
-                    name = arr2[0];
+                    name = values[0];
                 else
                     if (s == "width")
-                        w = Convert.ToInt32(arr2[0]);
+                        w = Convert.ToInt32(values[0]);
                     else
                         if (s == "height")
-                            h = Convert.ToInt32(arr2[0]);
+                            h = Convert.ToInt32(values[0]);
                         else
                         {
                             Response.Write("Wrong parameters: ?[file-path]&width=[width]&height=[height]");
