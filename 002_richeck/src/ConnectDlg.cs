@@ -125,7 +125,7 @@ namespace richeck
             this.labelFolder.Size = new System.Drawing.Size(49, 13);
             this.labelFolder.TabIndex = 5;
             this.labelFolder.Text = "Directory";
-            this.labelFolder.Click += new System.EventHandler(this.label3_Click);
+            this.labelFolder.Click += new System.EventHandler(this.labelFolder_Click);
             // 
             // textBoxFolder
             // 
@@ -133,7 +133,7 @@ namespace richeck
             this.textBoxFolder.Name = "textBoxFolder";
             this.textBoxFolder.Size = new System.Drawing.Size(324, 20);
             this.textBoxFolder.TabIndex = 3;
-            this.textBoxFolder.TextChanged += new System.EventHandler(this.textBox1_TextChanged);
+            this.textBoxFolder.TextChanged += new System.EventHandler(this.textBoxFolder_TextChanged);
             // 
             // buttonFolder
             // 
@@ -327,12 +327,12 @@ namespace richeck
             }
         }
 
-        private void textBox1_TextChanged(object sender, EventArgs e)
+        private void textBoxFolder_TextChanged(object sender, EventArgs e)
         {
 
         }
 
-        private void label3_Click(object sender, EventArgs e)
+        private void labelFolder_Click(object sender, EventArgs e)
         {
 
         }
