@@ -17,17 +17,13 @@ namespace RemoveCustAssembly
             OpenFileDialog fileDialog = new OpenFileDialog();
             fileDialog.Multiselect = true;
 
-            DialogResult dialogResult = fileDialog.ShowDialog();
-
             // Cancel or closing the dialog ends the program with no output and no "Done." message.
-            if (dialogResult != DialogResult.OK)
+            if (fileDialog.ShowDialog() != DialogResult.OK)
             {
                 return;
             }
 
-            string[] fileNames = fileDialog.FileNames;
-
-            foreach (string fileName in fileNames)
+            foreach (string fileName in fileDialog.FileNames)
             {
                 string completePath = fileName;
                 int version = 0;
