@@ -88,14 +88,14 @@ namespace richeck
 
                     string str_server = dlg.server;
                     string str_db = dlg.db;
-                    string str1 = "Pkt Privacy";
+                    string protection = "Pkt Privacy";
                     // A server address containing HTTP gets Protection Level=Connect. All others
                     // use packet privacy.
                     if (str_server.ToUpper().Contains("HTTP"))
-                        str1 = "Connect";
+                        protection = "Connect";
                     string connect = "Provider=MSOLAP;Cache Authentication=False;Persist Security Info=True;User ID='';Initial Catalog=" + str_db
                         + ";Data Source=" + str_server
-                        + ";Impersonation Level=Impersonate;Location=;Mode=ReadWrite;Protection Level=" + str1 + ";Auto Synch Period=20000;Default Isolation Mode=0;Default MDX Visual Mode=0;MDX Compatibility=0;MDX Unique Name Style=0;Non Empty Threshold=0;SQLQueryMode=Calculated;Safety Options=2;Secured Cell Value=0;SQL Compatibility=0;Compression Level=0;Real Time Olap=False;Packet Size=4096";
+                        + ";Impersonation Level=Impersonate;Location=;Mode=ReadWrite;Protection Level=" + protection + ";Auto Synch Period=20000;Default Isolation Mode=0;Default MDX Visual Mode=0;MDX Compatibility=0;MDX Unique Name Style=0;Non Empty Threshold=0;SQLQueryMode=Calculated;Safety Options=2;Secured Cell Value=0;SQL Compatibility=0;Compression Level=0;Real Time Olap=False;Packet Size=4096";
 
 
 
@@ -243,8 +243,8 @@ namespace richeck
                         sqlConn1.ConnectionString = view.DataSource.ConnectionString;
                         sqlConn1.Open();
 
-                        DataSet merged_schema = view.Schema.Clone();
-                        foreach (DataTable table in merged_schema.Tables)
+                        DataSet schema = view.Schema.Clone();
+                        foreach (DataTable table in schema.Tables)
                         {
                             try
                             {
@@ -768,22 +768,22 @@ namespace richeck
                                 //
                                 // Ontbrekende Hierarchies aanvullen
                                 //
-                                foreach (CubeHierarchy attr in cd.Hierarchies)
+                                foreach (CubeHierarchy hier in cd.Hierarchies)
                                 {
                                     //
                                     // hele hierarchy moet worden toegevoegd in de merge
                                     //
-                                    if (mergedb.Cubes[c.ID].Dimensions[cd.ID].Hierarchies.Contains(attr.HierarchyID) == false)
+                                    if (mergedb.Cubes[c.ID].Dimensions[cd.ID].Hierarchies.Contains(hier.HierarchyID) == false)
                                     {
                                         try
                                         {
-                                            mergedb.Cubes[c.ID].Dimensions[cd.ID].Hierarchies.Add(attr.Clone());
+                                            mergedb.Cubes[c.ID].Dimensions[cd.ID].Hierarchies.Add(hier.Clone());
                                         }
                                         catch (Exception ex)
                                         {
                                             System.Console.WriteLine(ex.Message);
                                         }
-                                        System.Console.WriteLine("Add [{0}].[{1}].[{2}]", c.Name, cd.Name, attr.HierarchyID);
+                                        System.Console.WriteLine("Add [{0}].[{1}].[{2}]", c.Name, cd.Name, hier.HierarchyID);
                                         changed = true;
                                     }
                                 }
@@ -821,24 +821,24 @@ namespace richeck
                     //
                     // Ontbrekende MeasureGroups aanvullen
                     //
-                    foreach (MeasureGroup attr in c.MeasureGroups)
+                    foreach (MeasureGroup grp in c.MeasureGroups)
                     {
                         try
                         {
                             //
                             // hele measuregroup moet worden toegevoegd in de merge
                             //
-                            if (mergedb.Cubes[c.ID].MeasureGroups.Contains(attr.ID) == false)
+                            if (mergedb.Cubes[c.ID].MeasureGroups.Contains(grp.ID) == false)
                             {
                                 try
                                 {
-                                    mergedb.Cubes[c.ID].MeasureGroups.Add(attr.Clone());
+                                    mergedb.Cubes[c.ID].MeasureGroups.Add(grp.Clone());
                                 }
                                 catch (Exception ex)
                                 {
                                     System.Console.WriteLine(ex.Message);
                                 }
-                                System.Console.WriteLine("Add MeasureGroup [{0}].[{1}]", c.Name, attr.Name);
+                                System.Console.WriteLine("Add MeasureGroup [{0}].[{1}]", c.Name, grp.Name);
                                 changed = true;
                             }
                             else
@@ -846,22 +846,22 @@ namespace richeck
                                 //
                                 // Ontbrekende Measures aanvullen
                                 //
-                                foreach (Measure attrm in attr.Measures)
+                                foreach (Measure mea in grp.Measures)
                                 {
                                     //
                                     // hele measure moet worden toegevoegd in de merge
                                     //
-                                    if (mergedb.Cubes[c.ID].MeasureGroups[attr.ID].Measures.Contains(attrm.ID) == false)
+                                    if (mergedb.Cubes[c.ID].MeasureGroups[grp.ID].Measures.Contains(mea.ID) == false)
                                     {
                                         try
                                         {
-                                            mergedb.Cubes[c.ID].MeasureGroups[attr.ID].Measures.Add(attrm.Clone());
+                                            mergedb.Cubes[c.ID].MeasureGroups[grp.ID].Measures.Add(mea.Clone());
                                         }
                                         catch (Exception ex)
                                         {
                                             System.Console.WriteLine(ex.Message);
                                         }
-                                        System.Console.WriteLine("Add Measure [{0}].[{1}].[{2}]", c.Name, attr.Name, attrm.Name);
+                                        System.Console.WriteLine("Add Measure [{0}].[{1}].[{2}]", c.Name, grp.Name, mea.Name);
                                         changed = true;
                                     }
                                 }
@@ -869,22 +869,22 @@ namespace richeck
                                 //
                                 // Ontbrekende MeasureGroupDimensions aanvullen
                                 //
-                                foreach (MeasureGroupDimension attrmdim in attr.Dimensions)
+                                foreach (MeasureGroupDimension mgdim in grp.Dimensions)
                                 {
                                     //
                                     // hele dimensie moet worden toegevoegd in de merge
                                     //
-                                    if (mergedb.Cubes[c.ID].MeasureGroups[attr.ID].Dimensions.Contains(attrmdim.CubeDimensionID) == false)
+                                    if (mergedb.Cubes[c.ID].MeasureGroups[grp.ID].Dimensions.Contains(mgdim.CubeDimensionID) == false)
                                     {
                                         try
                                         {
-                                            mergedb.Cubes[c.ID].MeasureGroups[attr.ID].Dimensions.Add(attrmdim.Clone());
+                                            mergedb.Cubes[c.ID].MeasureGroups[grp.ID].Dimensions.Add(mgdim.Clone());
                                         }
                                         catch (Exception ex)
                                         {
                                             System.Console.WriteLine(ex.Message);
                                         }
-                                        System.Console.WriteLine("Add MeasureGroupDimension [{0}].[{1}] --> [{2}]", c.Name, attr.Name, attrmdim.CubeDimensionID);
+                                        System.Console.WriteLine("Add MeasureGroupDimension [{0}].[{1}] --> [{2}]", c.Name, grp.Name, mgdim.CubeDimensionID);
                                         changed = true;
                                     }
                                 }
@@ -899,22 +899,22 @@ namespace richeck
                     //
                     // Ontbrekende Scripts aanvullen
                     //
-                    foreach (MdxScript attr in c.MdxScripts)
+                    foreach (MdxScript script in c.MdxScripts)
                     {
                         //
                         // hele script moet worden toegevoegd in de merge
                         //
-                        if (mergedb.Cubes[c.ID].MdxScripts.Contains(attr.ID) == false)
+                        if (mergedb.Cubes[c.ID].MdxScripts.Contains(script.ID) == false)
                         {
                             try
                             {
-                                mergedb.Cubes[c.ID].MdxScripts.Add(attr.Clone());
+                                mergedb.Cubes[c.ID].MdxScripts.Add(script.Clone());
                             }
                             catch (Exception ex)
                             {
                                 System.Console.WriteLine(ex.Message);
                             }
-                            System.Console.WriteLine("Add MdxScript [{0}].[{1}]", c.Name, attr.Name);
+                            System.Console.WriteLine("Add MdxScript [{0}].[{1}]", c.Name, script.Name);
                             changed = true;
                         }
                         else
@@ -927,7 +927,7 @@ namespace richeck
                             Collection<Calc> calcs = new Collection<Calc>();
                             // Only the first command of each script is scanned and written.
                             // Calculations in later commands are neither compared nor copied.
-                            ScanScript(attr.Commands[0].Text, calcs);
+                            ScanScript(script.Commands[0].Text, calcs);
 
                             //
                             // Zoek de calculations
@@ -935,7 +935,7 @@ namespace richeck
                             System.Console.WriteLine();
                             System.Console.Write("Scanning Calculations 2: ");
                             Collection<Calc> mergecalcs = new Collection<Calc>();
-                            ScanScript(mergedb.Cubes[c.ID].MdxScripts[attr.ID].Commands[0].Text, mergecalcs);
+                            ScanScript(mergedb.Cubes[c.ID].MdxScripts[script.ID].Commands[0].Text, mergecalcs);
 
                             //
                             // Ontbrekende calculations aanvullen
@@ -958,7 +958,7 @@ namespace richeck
                                 }
                                 if (found == false)
                                 {
-                                    mergedb.Cubes[c.ID].MdxScripts[attr.ID].Commands[0].Text += "\n" + c1.text;
+                                    mergedb.Cubes[c.ID].MdxScripts[script.ID].Commands[0].Text += "\n" + c1.text;
                                     System.Console.WriteLine("Add calculation [{0}].", c1.name);
                                     changed = true;
                                 }
@@ -1082,7 +1082,7 @@ namespace richeck
         //
         // pak een kolom
         //
-        private static DataColumn CreateDataColumn(DataSourceView view, string FriendlyName, string columnName)
+        private static DataColumn FindDataColumn(DataSourceView view, string FriendlyName, string columnName)
         {
             // The table is first looked up by its DSV name, then by FriendlyName, because
             // attribute bindings may use either. A missing column gives null.
@@ -1091,9 +1091,7 @@ namespace richeck
             if (table == null)
                 table = FindByFriendlyName(view, FriendlyName);
 
-            DataColumn column = table == null ? null : table.Columns[columnName];
-
-            return column;
+            return table == null ? null : table.Columns[columnName];
         }
 		/// <summary>
 		/// Reports attributes whose string columns in the DSV have a different length from the size
@@ -1116,7 +1114,7 @@ namespace richeck
                             ColumnBinding binding1 = item.Source as ColumnBinding;
                             if (binding1 != null)
                             {
-                                DataColumn c = CreateDataColumn(db.DataSourceViews["Logistics"], binding1.TableID, binding1.ColumnID);
+                                DataColumn c = FindDataColumn(db.DataSourceViews["Logistics"], binding1.TableID, binding1.ColumnID);
 
                                 // Only string columns have a meaningful MaxLength, so other types
                                 // are not compared.
@@ -1131,12 +1129,10 @@ namespace richeck
                     //
                     if (attribute.NameColumn != null && attribute.NameColumn.DataType == OleDbType.WChar && attribute.NameColumn.DataSize != 0)
                     {
-                        DataItem item = new DataItem();
-
                         ColumnBinding binding = attribute.NameColumn.Source as ColumnBinding;
                         if (binding != null)
                         {
-                            DataColumn c = CreateDataColumn(db.DataSourceViews["Logistics"], binding.TableID, binding.ColumnID);
+                            DataColumn c = FindDataColumn(db.DataSourceViews["Logistics"], binding.TableID, binding.ColumnID);
                             if ( c != null && c.DataType == typeof(string) && c.MaxLength != attribute.NameColumn.DataSize )
                                 System.Console.WriteLine(attribute.Name + ": NameColumn: " + attribute.Name + " DSV-Size = " + c.MaxLength + " AttributeSize = " + attribute.NameColumn.DataSize);
                         }
@@ -1184,16 +1180,16 @@ namespace richeck
 
             XPathNavigator navigator = doc.CreateNavigator();
 
-            string s1 = "//cubefield";
+            string xpath = "//cubefield";
 
             // Every cubefield element at any depth is checked. Empty ones are skipped.
-            XPathNodeIterator xp = navigator.Select(s1);
+            XPathNodeIterator nodes = navigator.Select(xpath);
 
             string value;
             bool isfault = false;
-            while (xp.MoveNext() == true)
+            while (nodes.MoveNext() == true)
             {
-                value = xp.Current.Value;
+                value = nodes.Current.Value;
                 if (value.Length != 0 && CheckField(value, xmlfile, false) == false)
                 {
                     isfault = true;
@@ -1208,12 +1204,12 @@ namespace richeck
             // server as member queries.
             if (checkvalues)
             {
-                s1 = "//filter/value";
+                xpath = "//filter/value";
 
-                xp = navigator.Select(s1);
-                while (xp.MoveNext() == true)
+                nodes = navigator.Select(xpath);
+                while (nodes.MoveNext() == true)
                 {
-                    value = xp.Current.Value;
+                    value = nodes.Current.Value;
                     if (value.Length != 0 && CheckField(value, xmlfile, true) == false)
                     {
                         isfault = true;
@@ -1254,9 +1250,7 @@ namespace richeck
                     string key = field.ToUpper();
                     if (!fieldsVisible.ContainsKey(key))
                     {
-                        // Visible is a nullable bool on the measure, so this cast throws if it has
-                        // no value.
-                        fieldsVisible.Add(key, (bool)measure.Visible);
+                        fieldsVisible.Add(key, measure.Visible);
 
                         System.Console.Write(".");
                     }
@@ -1308,7 +1302,7 @@ namespace richeck
                 // dimension that has been renamed is skipped.
                 if (db.Dimensions.ContainsName(dim.Name))
                 {
-                    Dimension referenced_dim = (Dimension)db.Dimensions.GetByName(dim.Name);
+                    Dimension referenced_dim = db.Dimensions.GetByName(dim.Name);
 
                     //
                     // Scan de dimensie attributen
@@ -1387,8 +1381,7 @@ namespace richeck
                     bool success = false;
                     // The query selects the member on columns from [Logistics]. A row comes back
                     // when the member exists.
-                    string commandString = string.Format(mdx_member_present_fmt, cubefield);
-                    AdomdCommand command = new AdomdCommand(commandString, connection);
+                    AdomdCommand command = new AdomdCommand(string.Format(mdx_member_present_fmt, cubefield), connection);
                     AdomdDataReader reader = command.ExecuteReader();
                     if (reader.Read())
                     {
@@ -1419,8 +1412,7 @@ namespace richeck
                 if (fieldsVisible.ContainsKey(cubefield.ToUpper()))
                 {
                     string key = cubefield.ToUpper();
-                    bool visible = fieldsVisible[key];
-                    if (visible == false)
+                    if (fieldsVisible[key] == false)
                     {
                         System.Console.WriteLine("Report: " + xmlfile);
                         System.Console.WriteLine("Invisible   --> " + cubefield);
