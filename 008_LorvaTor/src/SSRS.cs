@@ -43,26 +43,26 @@ namespace LorvaTor
         public void SSRSCreateSharedDataSources(string root)
         {
             SSRSCreateFolders(root);
-            string s = "RI";
-            string t = Program.settings.RIOlapDatabase;
+            string name = "RI";
+            string olapDatabase = Program.settings.RIOlapDatabase;
             // The first "NA" in the OLAP database name is removed and whatever is left is appended
             // after a space. For example, "NAFIN" gives "RI FIN", and "NA" alone gives just "RI".
             // The same rule builds the RISUB and RE names below.
-            if (t.Contains("NA"))
+            if (olapDatabase.Contains("NA"))
             {
                 string module = "";
-                module = t.Remove(t.IndexOf("NA"), 2);
+                module = olapDatabase.Remove(olapDatabase.IndexOf("NA"), 2);
                 module = module.Trim();
                 if (module.Length > 0)
                 {
-                    s += " ";
-                    s += module;
+                    name += " ";
+                    name += module;
                 }
             }
             // The name is kept in a field because DeployReport later uses it to point uploaded
             // reports at this data source. So this method must run before any deploy on the same
             // instance.
-            dsn = s;
+            dsn = name;
             string parent = "";
             if(root.Length>0)
                 parent = root; else parent = "/";
@@ -114,21 +114,21 @@ namespace LorvaTor
             catch (Exception){}
 
             //subscription datasource
-            s = "RISUB";
-            t = Program.settings.RIOlapDatabase;
-            if (t.Contains("NA"))
+            name = "RISUB";
+            olapDatabase = Program.settings.RIOlapDatabase;
+            if (olapDatabase.Contains("NA"))
             {
                 string module = "";
-                module = t.Remove(t.IndexOf("NA"), 2);
+                module = olapDatabase.Remove(olapDatabase.IndexOf("NA"), 2);
                 module = module.Trim();
                 if (module.Length > 0)
                 {
-                    s += " ";
-                    s += module;
+                    name += " ";
+                    name += module;
                 }
             }
             // DeployReport binds SUBSCRIPTION-type deploys to this name.
-            dsn_sub = s;
+            dsn_sub = name;
             
             parent = "";
             if (root.Length > 0)
@@ -181,20 +181,20 @@ namespace LorvaTor
             catch (Exception) { }
 
             //reporting datasource
-            s = "RE";
-            t = Program.settings.RIOlapDatabase;
-            if (t.Contains("NA"))
+            name = "RE";
+            olapDatabase = Program.settings.RIOlapDatabase;
+            if (olapDatabase.Contains("NA"))
             {
                 string module = "";
-                module = t.Remove(t.IndexOf("NA"), 2);
+                module = olapDatabase.Remove(olapDatabase.IndexOf("NA"), 2);
                 module = module.Trim();
                 if (module.Length > 0)
                 {
-                    s += " ";
-                    s += module;
+                    name += " ";
+                    name += module;
                 }
             }
-            re_dsn = s;
+            re_dsn = name;
 
             parent = "";
             if (root.Length > 0)
@@ -301,8 +301,8 @@ namespace LorvaTor
                     propsSSRS[0] = propShutdown;
                     propsSSRS[1] = propExport;
 
-                    bool enable_shutdown = false;
-                    bool enable_export = false;
+                    bool shutdownPropertyExists = false;
+                    bool exportPropertyExists = false;
 
                     // A custom property that is missing is created with the value "False". A
                     // property that already exists keeps its value.
@@ -312,17 +312,17 @@ namespace LorvaTor
                         foreach (LorvaTor.ReportService.Property item in p)
                         {
                             if (item.Name == "RIShutdown" )
-                                enable_shutdown = true;
+                                shutdownPropertyExists = true;
                             if(item.Name == "RIExport")
-                                enable_export = true;
+                                exportPropertyExists = true;
                         }
                     }
-                    if (!enable_shutdown)
+                    if (!shutdownPropertyExists)
                     {
                         SetShutdown(false);
                     }
 
-                    if (!enable_export)
+                    if (!exportPropertyExists)
                     {
                         SetExport(false);
                     }
@@ -490,8 +490,8 @@ namespace LorvaTor
                 LorvaTor.ReportService.Policy[] sysP = rs.GetSystemPolicies();
 
                 //check for policies
-                bool Every;
-                LorvaTor.ReportService.Policy[] P = rs.GetPolicies("/", out Every);
+                bool inheritParent;
+                LorvaTor.ReportService.Policy[] P = rs.GetPolicies("/", out inheritParent);
                 SetSystemPolicy(sysP, "System Jobs", SystemJobRole);
                 SetPolicy("/", P, "Browser", BrowserRole);
             }
@@ -610,7 +610,7 @@ namespace LorvaTor
                 prop.Name = "RIShutdown";
                 // The server stores the property as the text "True" or "False", matching what
                 // IsShutdown compares against.
-                prop.Value = string.Format("{0}", shutdown ? "True" : "False");
+                prop.Value = shutdown ? "True" : "False";
                 ps[0] = prop;
                 rs.SetSystemProperties(ps);
             }
@@ -623,10 +623,9 @@ namespace LorvaTor
         {
             try
             {
-                LorvaTor.ReportService.Property prop = new LorvaTor.ReportService.Property();
                 LorvaTor.ReportService.Property[] ps = new LorvaTor.ReportService.Property[1];
                 propExport.Name = "RIExport";
-                propExport.Value = string.Format("{0}", enable ? "True" : "False");
+                propExport.Value = enable ? "True" : "False";
                 ps[0] = propExport;
                 rs.SetSystemProperties(ps);
             }
@@ -757,8 +756,8 @@ namespace LorvaTor
         {
             try
             {
-                string fullfilename = GetRdlReport(rireport, type);
-                rireport.properties = rs.GetProperties(fullfilename, null);
+                string reportPath = GetRdlReport(rireport, type);
+                rireport.properties = rs.GetProperties(reportPath, null);
             }
             catch (Exception) { }
         }
@@ -851,8 +850,8 @@ namespace LorvaTor
                 if (warnings == null)
                 {
                     LorvaTor.ReportService.DataSource[] ds = new LorvaTor.ReportService.DataSource[2];
-                    string sParent = string.Format("{0}/{1}", parent, sReport);
-                    ds = rs.GetItemDataSources(sParent);
+                    string reportPath = string.Format("{0}/{1}", parent, sReport);
+                    ds = rs.GetItemDataSources(reportPath);
 
                     // REGULAR and FLAT deploys bind to the interactive source, and SUBSCRIPTION
                     // deploys bind to the stored-credential one.
@@ -909,9 +908,9 @@ namespace LorvaTor
                         else
                             d.Item = dsDSR;
                     }
-                    sParent = string.Format("{0}/{1}", parent, sReport);
+                    reportPath = string.Format("{0}/{1}", parent, sReport);
                     // SetItemDataSources is called once, with all rebound entries together.
-                    rs.SetItemDataSources(sParent, ds);
+                    rs.SetItemDataSources(reportPath, ds);
                 }
                 else
                 {
@@ -1138,7 +1137,7 @@ namespace LorvaTor
                 }
             }
 
-            bool linkreport = rireport.link.Length > 0 ? true : false;
+            bool linkreport = rireport.link.Length > 0;
 
             if (selecttype != DeploySelectType.DEPLOY_SUBSCRIPTIONS)
             {
@@ -1207,7 +1206,7 @@ namespace LorvaTor
                         }
                     }
 
-                    linkreport = rireport.link.Length > 0 ? true : false;
+                    linkreport = rireport.link.Length > 0;
 
                     destination = string.Format("{0}/Subscriptions/Algemeen{1}", rireport.root, rireport.folder);
                     link = string.Format("{0}/Subscriptions/Algemeen/{1}", rireport.root, rireport.link.TrimStart('/'));
@@ -1230,7 +1229,7 @@ namespace LorvaTor
         {
             foreach (var item in folders)
             {
-                SSRSCreateFolders(item.Key.ToString());
+                SSRSCreateFolders(item.Key);
             }
         }
 
@@ -1282,8 +1281,8 @@ namespace LorvaTor
         }
         public LorvaTor.ReportService.Task[] GetRoleProperties(string item)
         {
-            string inheritedRole = string.Empty;
-            return rs.GetRoleProperties(item, out inheritedRole);
+            string description = string.Empty;
+            return rs.GetRoleProperties(item, out description);
         }
         public string[] GetSystemPermissions()
         {
@@ -1324,11 +1323,11 @@ namespace LorvaTor
             string reportpath = GetReportFlat(rireport, type);
             // The subscription is event-driven by the timed-subscription event type rather than
             // tied to a shared schedule.
-            string scheduleDefinition = "TimedSubscription";
+            string eventType = "TimedSubscription";
 
             try
             {
-                rs.CreateSubscription(reportpath, extSettings, desc, scheduleDefinition, matchData, parameters);
+                rs.CreateSubscription(reportpath, extSettings, desc, eventType, matchData, parameters);
             }
             catch (System.Web.Services.Protocols.SoapException ex)
             {
@@ -1347,11 +1346,11 @@ namespace LorvaTor
             rs.Timeout = 100000;
             
             string reportpath = GetReport(rireport, type);
-            string scheduleDefinition = "TimedSubscription";
+            string eventType = "TimedSubscription";
 
             try
             {
-                rs.CreateSubscription(reportpath, extSettings, desc, scheduleDefinition, matchData, parameters);
+                rs.CreateSubscription(reportpath, extSettings, desc, eventType, matchData, parameters);
             }
             catch (System.Web.Services.Protocols.SoapException ex)
             {
@@ -1370,8 +1369,8 @@ namespace LorvaTor
             // The flag is set before the call so that the wait loop below does not end before the
             // completion handler runs.
             waitSetSubscriptionProperties = true;
-            string scheduleDefinition = "TimedSubscription";
-            rs.SetSubscriptionPropertiesAsync(subscriptionID, extSettings, desc, scheduleDefinition, matchData, parameters);
+            string eventType = "TimedSubscription";
+            rs.SetSubscriptionPropertiesAsync(subscriptionID, extSettings, desc, eventType, matchData, parameters);
             while (waitSetSubscriptionProperties)
             {
                 System.Threading.Thread.Sleep(100);
@@ -1386,10 +1385,10 @@ namespace LorvaTor
 
         public void SetSubscription(string subscriptionID, string desc, LorvaTor.ReportService.ParameterValue[] extensionParams, string matchData, LorvaTor.ReportService.ParameterValue[] parameters, LorvaTor.ReportService.ExtensionSettings extSettings)
         {
-            string scheduleDefinition = "TimedSubscription";
+            string eventType = "TimedSubscription";
             try
             {
-                rs.SetSubscriptionProperties(subscriptionID, extSettings, desc, scheduleDefinition, matchData, parameters);
+                rs.SetSubscriptionProperties(subscriptionID, extSettings, desc, eventType, matchData, parameters);
             }
             catch (System.Web.Services.Protocols.SoapException ex)
             {
