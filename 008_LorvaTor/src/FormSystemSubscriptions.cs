@@ -31,7 +31,7 @@ namespace LorvaTor
 
         private void refreshToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            Refresh();
+            ReloadSubscriptions();
         }
 
         private void FormSystemSubscriptions_Load(object sender, EventArgs e)
@@ -59,9 +59,9 @@ namespace LorvaTor
                 int connectionTimeout = 60;
                 // pooling=false makes every Open create a new physical connection. The connection
                 // timeout is 60 seconds.
-                string conString = @"Data Source={0};Integrated Security=SSPI;Initial Catalog={1};Connection Timeout={2};pooling=false";
-                string setConString = String.Format(conString, Program.settings.SSRSSqlServer, Program.settings.SSRSSqlDatabase, connectionTimeout);
-                SqlConnection con = new SqlConnection(setConString);
+                string connectionStringFormat = @"Data Source={0};Integrated Security=SSPI;Initial Catalog={1};Connection Timeout={2};pooling=false";
+                string connectionString = String.Format(connectionStringFormat, Program.settings.SSRSSqlServer, Program.settings.SSRSSqlDatabase, connectionTimeout);
+                SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
 
                 string sql = @"select [UserName] from [Users] order by 1";
@@ -89,7 +89,7 @@ namespace LorvaTor
                 MessageBox.Show(ex.Message, "Fout", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
 
-            Refresh();
+            ReloadSubscriptions();
         }
 
         void tsi_Click(object sender, EventArgs e)
@@ -98,16 +98,14 @@ namespace LorvaTor
             try
             {
                 int connectionTimeout = 60;
-                string conString = @"Data Source={0};Integrated Security=SSPI;Initial Catalog={1};Connection Timeout={2};pooling=false";
-                string setConString = String.Format(conString, Program.settings.SSRSSqlServer, Program.settings.SSRSSqlDatabase, connectionTimeout);
-                SqlConnection con = new SqlConnection(setConString);
+                string connectionStringFormat = @"Data Source={0};Integrated Security=SSPI;Initial Catalog={1};Connection Timeout={2};pooling=false";
+                string connectionString = String.Format(connectionStringFormat, Program.settings.SSRSSqlServer, Program.settings.SSRSSqlDatabase, connectionTimeout);
+                SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
 
                 foreach (ListViewItem v in listView.CheckedItems)
                 {
-                    string sql;
-                    sql = queryUpdateOwner;
-                    SqlCommand cmd = new SqlCommand(sql, con);
+                    SqlCommand cmd = new SqlCommand(queryUpdateOwner, con);
                     cmd.CommandType = System.Data.CommandType.Text;
                     cmd.Parameters.AddWithValue("@owner", toolItem.Text);
                     // SubItems[0] is the SubscriptionID column. The indexes follow the column
@@ -117,7 +115,7 @@ namespace LorvaTor
                 }
                 con.Close();
 
-                Refresh();
+                ReloadSubscriptions();
             }
             catch (Exception ex)
             {
@@ -126,7 +124,7 @@ namespace LorvaTor
 
         }
 
-        void Refresh()
+        void ReloadSubscriptions()
         {
             string[] items = null;
             // Remembers the checked subscription IDs before the list is cleared, so the checks can
@@ -144,9 +142,9 @@ namespace LorvaTor
             try
             {
                 int connectionTimeout = 60;
-                string conString = @"Data Source={0};Integrated Security=SSPI;Initial Catalog={1};Connection Timeout={2};pooling=false";
-                string setConString = String.Format(conString, Program.settings.SSRSSqlServer, Program.settings.SSRSSqlDatabase, connectionTimeout);
-                SqlConnection con = new SqlConnection(setConString);
+                string connectionStringFormat = @"Data Source={0};Integrated Security=SSPI;Initial Catalog={1};Connection Timeout={2};pooling=false";
+                string connectionString = String.Format(connectionStringFormat, Program.settings.SSRSSqlServer, Program.settings.SSRSSqlDatabase, connectionTimeout);
+                SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
                 SqlCommand cmd = new SqlCommand(querySubscriptions, con);
                 cmd.CommandType = System.Data.CommandType.Text;
@@ -239,9 +237,9 @@ namespace LorvaTor
             try
             {
                 int connectionTimeout = 60;
-                string conString = @"Data Source={0};Integrated Security=SSPI;Initial Catalog={1};Connection Timeout={2};pooling=false";
-                string setConString = String.Format(conString, Program.settings.SSRSSqlServer, Program.settings.SSRSSqlDatabase, connectionTimeout);
-                SqlConnection con = new SqlConnection(setConString);
+                string connectionStringFormat = @"Data Source={0};Integrated Security=SSPI;Initial Catalog={1};Connection Timeout={2};pooling=false";
+                string connectionString = String.Format(connectionStringFormat, Program.settings.SSRSSqlServer, Program.settings.SSRSSqlDatabase, connectionTimeout);
+                SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
 
                 foreach (ListViewItem v in listView.CheckedItems)
@@ -258,7 +256,7 @@ namespace LorvaTor
                 }
                 con.Close();
 
-                Refresh();
+                ReloadSubscriptions();
             }
             catch (Exception ex)
             {
@@ -270,7 +268,7 @@ namespace LorvaTor
         {
             if (e.KeyCode == Keys.F5)
             {
-                Refresh();
+                ReloadSubscriptions();
             }
         }
 
@@ -289,9 +287,9 @@ namespace LorvaTor
             try
             {
                 int connectionTimeout = 60;
-                string conString = @"Data Source={0};Integrated Security=SSPI;Initial Catalog={1};Connection Timeout={2};pooling=false";
-                string setConString = String.Format(conString, Program.settings.SSRSSqlServer, Program.settings.SSRSSqlDatabase, connectionTimeout);
-                SqlConnection con = new SqlConnection(setConString);
+                string connectionStringFormat = @"Data Source={0};Integrated Security=SSPI;Initial Catalog={1};Connection Timeout={2};pooling=false";
+                string connectionString = String.Format(connectionStringFormat, Program.settings.SSRSSqlServer, Program.settings.SSRSSqlDatabase, connectionTimeout);
+                SqlConnection con = new SqlConnection(connectionString);
                 con.Open();
 
                 foreach (ListViewItem v in listView.CheckedItems)
@@ -305,7 +303,7 @@ namespace LorvaTor
                 }
                 con.Close();
 
-                Refresh();
+                ReloadSubscriptions();
             }
             catch (Exception ex)
             {
@@ -317,10 +315,10 @@ namespace LorvaTor
         {
             // Recomputed whenever a top menu item is clicked, so the actions are only enabled
             // while at least one row is checked.
-            bool Enabled = listView.CheckedItems.Count > 0;
-            ToolStripMenuItemOpstarten.Enabled = Enabled;
-            ToolStripMenuItemVerwijderen.Enabled = Enabled;
-            ToolStripMenuItemOwner.Enabled = Enabled;
+            bool anyChecked = listView.CheckedItems.Count > 0;
+            ToolStripMenuItemOpstarten.Enabled = anyChecked;
+            ToolStripMenuItemVerwijderen.Enabled = anyChecked;
+            ToolStripMenuItemOwner.Enabled = anyChecked;
         }
 
         private void ToolStripMenuItemOwner_Click(object sender, EventArgs e)
@@ -505,7 +503,7 @@ namespace LorvaTor
                 }
 
                 // refresh ...
-                Refresh();
+                ReloadSubscriptions();
             }
             catch (Exception ex)
             {
@@ -561,18 +559,16 @@ where c.[Path] like '%Subscriptions%' and (@IdRpt is null or (s.[Report_OID] = @
             try
             {
                 // SubItems[7] is the Parameters column.
-                string parameters = li.SubItems[7].Text;  // parameters
-
                 FormSubscriptionParameters dialog = new FormSubscriptionParameters();
-                dialog.textBoxParameters.Text = (parameters);
+                dialog.textBoxParameters.Text = li.SubItems[7].Text;
                 if (dialog.ShowDialog() == DialogResult.OK)
                 {
                     try
                     {
                         int connectionTimeout = 60;
-                        string conString = @"Data Source={0};Integrated Security=SSPI;Initial Catalog={1};Connection Timeout={2};pooling=false";
-                        string setConString = String.Format(conString, Program.settings.SSRSSqlServer, Program.settings.SSRSSqlDatabase, connectionTimeout);
-                        SqlConnection con = new SqlConnection(setConString);
+                        string connectionStringFormat = @"Data Source={0};Integrated Security=SSPI;Initial Catalog={1};Connection Timeout={2};pooling=false";
+                        string connectionString = String.Format(connectionStringFormat, Program.settings.SSRSSqlServer, Program.settings.SSRSSqlDatabase, connectionTimeout);
+                        SqlConnection con = new SqlConnection(connectionString);
                         con.Open();
 
                         SqlCommand cmd = new SqlCommand(queryUpdateParameters, con);
