@@ -1193,7 +1193,7 @@ namespace LorvaTor
         {
             // Blocks the UI thread until Notepad is closed, then reloads the catalogue so the
             // edits show.
-            Process notepad = Process.Start("notepad", "LorvaTor.xml");
+            Process notepad = Process.Start("notepad", Program.xmlfile);
             notepad.WaitForExit();
 
             Refresh();
@@ -1684,19 +1684,19 @@ namespace LorvaTor
 
         private bool connectToCube()
         {
-            string OLapDatabase = Program.settings.RIOlapDatabase;
+            string catalog = Program.settings.RIOlapDatabase;
             // A direct connection uses packet privacy. A data source whose text contains "HTTP" in
             // any case uses "Connect" instead.
-            string DataIntegrity = "Pkt Privacy";
-            string Server = Program.settings.RIOlapServer;
-            if (Server.ToUpper().Contains("HTTP"))
+            string protectionLevel = "Pkt Privacy";
+            string server = Program.settings.RIOlapServer;
+            if (server.ToUpper().Contains("HTTP"))
             {
-                DataIntegrity = "Connect";
+                protectionLevel = "Connect";
             }
             string strConn = string.Format("Provider=MSOLAP.6;Data Source={0};Integrated Security=SSPI;Protection Level={1};Initial Catalog={2}",
-                Server,
-                DataIntegrity,
-                OLapDatabase);
+                server,
+                protectionLevel,
+                catalog);
 
             try
             {
@@ -2391,9 +2391,7 @@ namespace LorvaTor
             RIReport rireport = (RIReport)treeViewSSRS.SelectedNode.Tag;
             if (rireport == null) return;
 
-            SubscribeType type = SubscribeType.None;
-
-            string rdlurl = Program.ssrs.GetReport(rireport, type);
+            string rdlurl = Program.ssrs.GetReport(rireport, SubscribeType.None);
             // Builds the ClickOnce URL for Report Builder 3.0 on the target server, with the
             // server's report reference as the query string.
             string url = string.Format("{0}/ReportBuilder/ReportBuilder_3_0_0_0.application?{1}", Program.settings.TargetServerUrl, rdlurl);
