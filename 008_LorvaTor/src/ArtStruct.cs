@@ -100,8 +100,7 @@ namespace LorvaTor
 
 				// Column values are passed as object and cast in the constructor, so a NULL or a
 				// type other than int, double or decimal throws an InvalidCastException here.
-				ArtStruct tmp = new ArtStruct( nRdr["No_"], nRdr["Description"], nRdr["size"], dbVersie);
-				Levels.Add(tmp);
+				Levels.Add(new ArtStruct( nRdr["No_"], nRdr["Description"], nRdr["size"], dbVersie));
 			}
 
 			// An empty result is treated as a fatal error, whichever dbVersie query ran.

@@ -192,9 +192,7 @@ namespace LorvaTor
 
                 //Invoke the GetResult method and return the result
 
-                object ret = infoGetResult.Invoke(oInstance, null);
-
-                return ret;
+                return infoGetResult.Invoke(oInstance, null);
             }
             catch (Exception e)
             {

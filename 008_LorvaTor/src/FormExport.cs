@@ -169,8 +169,7 @@ namespace LorvaTor
 
                 // Only the file name is used, because the list holds the names found in the
                 // datasets directory.
-                string dataset = Path.GetFileName(Program.argDataSet);
-                comboBoxDataSetExtern.Text = dataset;
+                comboBoxDataSetExtern.Text = Path.GetFileName(Program.argDataSet);
             }
             if (Program.argFormat.Length > 0)
             {
@@ -286,13 +285,13 @@ namespace LorvaTor
         private void ribbonButtonQuery_Click(object sender, EventArgs e)
         {
             ReportDataSet rds;
-            ReportDataSet rdsTemp = comboBoxDataSet.SelectedValue as ReportDataSet;
-            if (rdsTemp != null)
+            ReportDataSet selectedDataSet = comboBoxDataSet.SelectedValue as ReportDataSet;
+            if (selectedDataSet != null)
             {
                 // Works on a copy, so parsing and editing the query leave the report's own dataset
                 // unchanged until export. At export, exportQuery is assigned to the selected
                 // dataset.
-                rds = new ReportDataSet(rdsTemp);
+                rds = new ReportDataSet(selectedDataSet);
             }
             else
             {
@@ -341,7 +340,7 @@ namespace LorvaTor
             f.ShowDialog();
             // Whatever query the dialog ends with becomes the export query.
             this.exportQuery = f.rds.DataSetQuery;
-            this.exportQueryDataSet = radioButtonDataSetIntern.Checked ? rdsTemp : null;
+            this.exportQueryDataSet = radioButtonDataSetIntern.Checked ? selectedDataSet : null;
 
             #region Opnieuw laden externe datasets
 
@@ -481,12 +480,12 @@ EXEC dbo.sp_add_jobserver
                         sqlCmd.CommandTimeout = 0; // unlimited
                         // A parameter whose value is null is not sent at all, so a null name is
                         // passed as an empty string instead.
-                        sqlCmd.Parameters.AddWithValue("@jobName", (object)formSqlJob.SqlJobName ?? string.Empty);
+                        sqlCmd.Parameters.AddWithValue("@jobName", formSqlJob.SqlJobName ?? string.Empty);
                         sqlCmd.Parameters.AddWithValue("@command", cmdline);
                         sqlCmd.Parameters.AddWithValue("@scheduleName", "Schedule " + formSqlJob.SqlJobName);
                         sqlCmd.Parameters.AddWithValue("@activeDate", activeDate);
                         sqlCmd.Parameters.AddWithValue("@activeTime", activeTime);
-                        sqlCmd.Parameters.AddWithValue("@serverName", (object)Program.settings.SSRSSqlServer ?? string.Empty);
+                        sqlCmd.Parameters.AddWithValue("@serverName", Program.settings.SSRSSqlServer ?? string.Empty);
 
                         sqlCmd.ExecuteNonQuery();
 

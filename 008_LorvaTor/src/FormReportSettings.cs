@@ -222,12 +222,7 @@ namespace LorvaTor
 					update.ExecuteNonQuery();
 				}
 
-				SqlCommand sqlSelect = new SqlCommand();
 				string sql = string.Format("select * from [{0}]", table.Replace("]", "]]"));
-				sqlSelect.CommandText = sql;
-				sqlSelect.CommandType = CommandType.Text;
-				sqlSelect.Connection = xprt_connection;
-
 				da = new SqlDataAdapter(sql, xprt_connection);
 				// The builder derives the insert, update and delete commands that da.Update in
 				// buttonOK uses.
@@ -271,12 +266,10 @@ namespace LorvaTor
 				ssrs_connection.Open();
 
 
-				string sql = SQLUpdateLinkedReports;
-				SqlCommand update = new SqlCommand(sql, ssrs_connection);
+				SqlCommand update = new SqlCommand(SQLUpdateLinkedReports, ssrs_connection);
 				update.ExecuteNonQuery();
 
-				sql = SQLTrigger;
-				update = new SqlCommand(sql, ssrs_connection);
+				update = new SqlCommand(SQLTrigger, ssrs_connection);
 				update.ExecuteNonQuery();
 
 				ssrs_connection.Close();
@@ -322,7 +315,7 @@ namespace LorvaTor
 			try
 			{
 				string arguments = string.Format("share \"{1}\"=\"{0}\" /GRANT:everyone,READ", path, shareName);
-				int exitCode = Run("net", arguments);
+				Run("net", arguments);
 			}
 			catch (Exception)
 			{

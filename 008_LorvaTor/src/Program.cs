@@ -215,8 +215,7 @@ namespace LorvaTor
                     break;
             }
             // The size is parsed with the current culture, as FontToString wrote it.
-            System.Drawing.Font styledfont = new System.Drawing.Font(fontdetails[0], float.Parse(fontdetails[1]), style);
-            return styledfont;
+            return new System.Drawing.Font(fontdetails[0], float.Parse(fontdetails[1]), style);
         }
 
         public static bool IsNetworkPath(string path)
@@ -230,9 +229,7 @@ namespace LorvaTor
 
             String pathRoot = Path.GetPathRoot(path);
             DriveInfo info = new DriveInfo(pathRoot);
-            bool res = (info.DriveType == DriveType.Network);
-
-            return res;
+            return info.DriveType == DriveType.Network;
         }
 
         public static void Log(Exception ex)

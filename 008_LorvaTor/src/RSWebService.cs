@@ -15,14 +15,14 @@ namespace LorvaTor
 	{
 		protected override WebRequest GetWebRequest(Uri uri)
 		{
-			WebRequest results = base.GetWebRequest(uri);
+			WebRequest request = base.GetWebRequest(uri);
 			// The cast assumes an HTTP endpoint and throws InvalidCastException for any other URI
 			// scheme.
-			WebHeaderCollection wHead = ((HttpWebRequest)results).Headers;
+			WebHeaderCollection wHead = ((HttpWebRequest)request).Headers;
 			// Added to every request this proxy creates, so all report-server responses come back
 			// in Dutch.
 			wHead.Add("Accept-Language:nl");    // Force request to RS to respond on this language ! (ctype property,label, options, dependson, defaultvalue, etc.)
-			return results;
+			return request;
 		}
 	}
 }
