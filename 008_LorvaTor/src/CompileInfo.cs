@@ -19,7 +19,7 @@ namespace LorvaTor
     {
 
         public CompilerResults results;
-        public ArrayList arrCompiledFieldOrdinals;
+        public ArrayList arrCompiledFieldNames;
         private MethodInfo infoGetResult;
         private MethodInfo infoSetPara;
         private MethodInfo infoSetParaPara;
@@ -134,16 +134,16 @@ namespace LorvaTor
 
 
                 //class level field variables
-                if (arrCompiledFieldOrdinals != null)
+                if (arrCompiledFieldNames != null)
                 {
-                    if (arrCompiledFieldOrdinals.Count > 0)
+                    if (arrCompiledFieldNames.Count > 0)
                     {
 
                         //functions need values in an array
-                        object[] arr = new object[arrCompiledFieldOrdinals.Count];
+                        object[] arr = new object[arrCompiledFieldNames.Count];
 
                         int i = 0;
-                        foreach (string fieldName in arrCompiledFieldOrdinals)
+                        foreach (string fieldName in arrCompiledFieldNames)
                         {
                             if (dtFields.Columns.Contains(fieldName))
                             {
@@ -161,7 +161,7 @@ namespace LorvaTor
                             }
                         }
 
-                        // Names are looked up in the order held by arrCompiledFieldOrdinals, which
+                        // Names are looked up in the order held by arrCompiledFieldNames, which
                         // must match the order of the SetPara parameters.
                         infoSetPara.Invoke(oInstance, arr);
                     }

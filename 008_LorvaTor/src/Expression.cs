@@ -45,7 +45,7 @@ namespace LorvaTor
         /// Filled during parsing. They are positional: the n-th entry belongs to the n-th declared
         /// variable of its kind.
         /// </summary>
-        private System.Collections.ArrayList arrCompiledFieldOrdinals = null;
+        private System.Collections.ArrayList arrCompiledFieldNames = null;
         private System.Collections.ArrayList arrParaValues = null;
         private System.Collections.ArrayList arrGlobalValues = null;
         
@@ -167,8 +167,7 @@ namespace LorvaTor
         /// </summary>
         public string ParseReportParameters(out Collection<ReportParameter> paras)
         {
-            Collection<ReportParameter> c_paras = new Collection<ReportParameter>();
-            paras = c_paras;
+            paras = new Collection<ReportParameter>();
 
             string parsed_expression = this.expression;
  
@@ -176,7 +175,7 @@ namespace LorvaTor
             str_para = "";
             str_assign = "";
 
-            arrCompiledFieldOrdinals = new System.Collections.ArrayList();
+            arrCompiledFieldNames = new System.Collections.ArrayList();
             arrParaValues = new System.Collections.ArrayList();
             arrGlobalValues = new System.Collections.ArrayList();
 
@@ -228,9 +227,6 @@ namespace LorvaTor
                             {
                                 int ord = reportinstance.ReportParameters.IndexOf(para);
                                 ReportParameter rp = reportinstance.ReportParameters[ord] as ReportParameter;
-                                // Same object as rp, so setting DataType below changes the report
-                                // parameter itself.
-                                ReportParameter cp = rp;
 
                                 string orig_param = String.Format("Parameters(\"{0}\").{1}", para, property);
                                 if (!str_para_declarations.Contains("Dim varp" + para + "\r\n"))
@@ -259,9 +255,7 @@ namespace LorvaTor
                                             {
                                                 arrvalues[i1++] = o.ToString();
                                             }
-                                            string strvalues=string.Join(",",arrvalues);
-                                            string words = "{" + strvalues + "}";
-                                            res = words;
+                                            res = "{" + string.Join(",", arrvalues) + "}";
                                         }
                                         else
                                             if (pr.values.Count == 1)
@@ -271,7 +265,7 @@ namespace LorvaTor
                                     // value null.
                                     if (property.ToUpper() == "LABEL")
                                     {
-                                        cp.DataType = "STRING";
+                                        rp.DataType = "STRING";
                                         System.Collections.ArrayList arr = rp.GetLabel();
                                         if (arr.Count > 1)
                                         {
@@ -281,9 +275,7 @@ namespace LorvaTor
                                             {
                                                 arrvalues[i1++] = o.ToString();
                                             }
-                                            string strvalues = string.Join(",", arrvalues);
-                                            string words = "{" + strvalues + "}";
-                                            res = words;
+                                            res = "{" + string.Join(",", arrvalues) + "}";
                                         }
                                         else
                                             if (arr.Count == 1)
@@ -372,7 +364,6 @@ namespace LorvaTor
                                     {
                                         int ord = reportinstance.ReportParameters.IndexOf(para);
                                         ReportParameter rp = reportinstance.ReportParameters[ord] as ReportParameter;
-                                        ReportParameter cp = rp;
 
                                         // The same rule applies as for the quoted form: declare
                                         // once, pass one value, then rewrite every occurrence.
@@ -400,9 +391,7 @@ namespace LorvaTor
                                                     {
                                                         arrvalues[i1++] = o.ToString();
                                                     }
-                                                    string strvalues = string.Join(",", arrvalues);
-                                                    string words = "{" + strvalues + "}";
-                                                    res = words;
+                                                    res = "{" + string.Join(",", arrvalues) + "}";
                                                 }
                                                 else
                                                     if (pr.values.Count == 1)
@@ -410,7 +399,7 @@ namespace LorvaTor
                                             }
                                             if (property.ToUpper() == "LABEL")
                                             {
-                                                cp.DataType = "STRING";
+                                                rp.DataType = "STRING";
                                                 System.Collections.ArrayList arr = rp.GetLabel();
                                                 if (arr.Count > 1)
                                                 {
@@ -420,9 +409,7 @@ namespace LorvaTor
                                                     {
                                                         arrvalues[i1++] = o.ToString();
                                                     }
-                                                    string strvalues = string.Join(",", arrvalues);
-                                                    string words = "{" + strvalues + "}";
-                                                    res = words;
+                                                    res = "{" + string.Join(",", arrvalues) + "}";
                                                 }
                                                 else
                                                     if (arr.Count == 1)
@@ -459,7 +446,7 @@ namespace LorvaTor
 
                                         if (property.ToUpper() == "VALUE")
                                         {
-                                            arrCompiledFieldOrdinals.Add(para);
+                                            arrCompiledFieldNames.Add(para);
 
                                         }
 
@@ -490,8 +477,7 @@ namespace LorvaTor
                                         str_globals_assign += string.Format("varg{0} = parag{1}\r\n", para, param_count);
                                         param_count++;
 
-                                        object o = res;
-                                        arrGlobalValues.Add(o);
+                                        arrGlobalValues.Add(res);
 
                                         parsed_expression = parsed_expression.Replace(orig_global, "varg" + para);
                                     }
@@ -513,11 +499,11 @@ namespace LorvaTor
         /// Only ReportName and ReportFolder are resolved. The Name property is matched
         /// case-sensitively, and Path is matched in any case.
         /// </summary>
-        private string FindGlobal(string varPara)
+        private string FindGlobal(string globalName)
         {
             string res = "";
 
-            if (varPara.ToUpper()== "REPORTNAME")
+            if (globalName.ToUpper()== "REPORTNAME")
             {
 
                 foreach (ReportService.Property prop in reportinstance.CurrentRIReport.properties)
@@ -530,7 +516,7 @@ namespace LorvaTor
                 }
             }
             else
-            if (varPara.ToUpper() == "REPORTFOLDER")
+            if (globalName.ToUpper() == "REPORTFOLDER")
             {
                 foreach (ReportService.Property prop in reportinstance.CurrentRIReport.properties)
                 {
@@ -693,7 +679,7 @@ namespace LorvaTor
 
             // Must be set after compiling, because GetResult uses these names to pull field
             // values.
-            compileinfo.arrCompiledFieldOrdinals = arrCompiledFieldOrdinals;
+            compileinfo.arrCompiledFieldNames = arrCompiledFieldNames;
 
             if (reportinstance != null)
             {
