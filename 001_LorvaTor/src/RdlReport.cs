@@ -342,7 +342,6 @@ namespace LorvaTor
 
         public void AppendDataSetField(string DataSetName, string FieldName, string ValueStr)
         {
-            string Namespace = "";
             string str = "";
             MoveToDataSetFields(DataSetName);
             str += "<Field Name=\"" + FieldName + "\">\r\n";
@@ -353,7 +352,6 @@ namespace LorvaTor
         }
         public void InsertBeforeCurrentDataSetField(string FieldName, string ValueStr)
         {
-            string Namespace = "";
             string str = "";
             if (Navigator.Name == "Field")
             {
@@ -367,7 +365,6 @@ namespace LorvaTor
 
         public void InsertAfterCurrentDataSetField(string FieldName, string ValueStr)
         {
-            string Namespace = "";
             string str = "";
             if (Navigator.Name == "Field")
             {
@@ -381,7 +378,6 @@ namespace LorvaTor
 
         public void InsertBeforeCurrentDataSetFieldValue(string FieldName, string ValueStr)
         {
-            string Namespace = "";
             string str = "";
             if (Navigator.Name == "Field")
             {
@@ -472,7 +468,6 @@ namespace LorvaTor
 
         public void AddDataSetQueryQueryParameter(string DataSetName, string QueryParameterName, string ParameterValue)
         {
-            string Namespace = "";
             string str = "";
             MoveToDataSetQueryQueryParameters(DataSetName);
             str += "<QueryParameter Name=\"" + QueryParameterName + "\">\r\n";
@@ -501,7 +496,7 @@ namespace LorvaTor
         /// Prompt and MultiValue rely on their order as siblings after DataType.
         /// </summary>
         private void fillReportParameterVars(string NodeName)
-        { string str = ""; string Namespace;
+        { string Namespace;
             if (MoveToReportParameter(NodeName))
             {
                 Namespace = Navigator.NamespaceURI;
@@ -684,7 +679,6 @@ namespace LorvaTor
         /// </summary>
         public void AddReportParameter(string NodeName)
         {
-            string Namespace = "";
             string str = "";
             MoveToReportParameters();
             Navigator.AppendChild(fillReportParameterStr(NodeName, str));
@@ -702,7 +696,6 @@ namespace LorvaTor
         /// </summary>
         public void ModifyReportParameter(string NodeName)
         {
-            string Namespace = "";
             string str = "";
             MoveToReportParameters();
             Navigator.MoveToFirstChild();
@@ -782,7 +775,6 @@ namespace LorvaTor
         /// </summary>
         public Boolean MoveToRectangle(string NodeName)
         {
-            string Namespace = "";
             string str = "";
             Navigator.MoveToFirst();
             do {
@@ -846,7 +838,6 @@ namespace LorvaTor
 
         public Boolean MoveToTablix(string NodeName)
         {
-            string Namespace = "";
             string str = "";
             Navigator.MoveToFirst();
             do
@@ -1115,7 +1106,6 @@ namespace LorvaTor
         /// </summary>
         public void RemoveDesignModeDataSetFields()
         {
-            string Namespace = "";
             string str = "";
             XPathNodeIterator iterator = Navigator.Select("//d:DataSets/d:DataSet/*/d:Field", manager);
             if (iterator == null) return;
@@ -1171,10 +1161,10 @@ namespace LorvaTor
                             str = iteratorArtGrpField.Current.OuterXml;
                             if (str.Contains(ARTGRP))
                             {
-                                string track = iteratorArtGrpField.Current.GetAttribute("Name", "");
-                                track = track.Replace(ARTGRP, "{0}");
+                                string nameTemplate = iteratorArtGrpField.Current.GetAttribute("Name", "");
+                                nameTemplate = nameTemplate.Replace(ARTGRP, "{0}");
                                 str = str.Replace(ARTGRP, "{0}");
-                                artGrpFields.Add(new ArtGrpTemplate(track, str));
+                                artGrpFields.Add(new ArtGrpTemplate(nameTemplate, str));
                             }
                         }
                         // Delete every field that matches a template for any native level name.
@@ -1252,69 +1242,69 @@ namespace LorvaTor
                         // "{0}" placeholder in fld, so the rebuilt member list can be spliced back
                         // at exactly that position.
                         StringReader sr = new StringReader(str);
-                        string name = "";
+                        string line = "";
                         bool startrows = false;
                         bool first = true;
-                        while ((name = sr.ReadLine()) != null)
+                        while ((line = sr.ReadLine()) != null)
                         {
                             // This check runs before the capture test, so the line containing
                             // "ROWS" itself is kept in fld and ends the member block.
-                            if (name.ToUpper().Contains("ROWS"))
+                            if (line.ToUpper().Contains("ROWS"))
                             {
                                 startrows = false;
                             }
-                            if (startrows && name.Contains("["))
+                            if (startrows && line.Contains("["))
                             {
                                 if (first)
                                 {
                                     first = false;
                                     fld += "{0}\r\n";
                                 }
-                                fldnew += name + "\r\n";
+                                fldnew += line + "\r\n";
                             }
                             else
                             {
-                                fld += name + "\r\n";
+                                fld += line + "\r\n";
                             }
                             // This check runs after the capture test, so the "DIMENSION
                             // PROPERTIES" line itself stays in fld and capturing starts on the
                             // following line.
-                            if (name.ToUpper().Contains("DIMENSION PROPERTIES"))
+                            if (line.ToUpper().Contains("DIMENSION PROPERTIES"))
                             {
                                 startrows = true;
                             }
                         }
                         Collection<ArtGrpTemplate> artgricols = new Collection<ArtGrpTemplate>();
                         sr = new StringReader(fldnew);
-                        while ((name = sr.ReadLine()) != null)
+                        while ((line = sr.ReadLine()) != null)
                         {
-                            if (name.Contains(ARTGRP))
+                            if (line.Contains(ARTGRP))
                             {
                                 // Build a template from a member reference that names the product
                                 // level. Take the text from the nearest "[" before the level name
                                 // to the first "]" after it. Replace the level name inside it with
                                 // "{0}" so the same reference can be formatted for any level.
-                                int ind = name.IndexOf(ARTGRP);
+                                int ind = line.IndexOf(ARTGRP);
                                 if (ind != -1)
                                 {
-                                    int ind1 = name.IndexOf((char)']', ind);
-                                    int ind2 = name.LastIndexOf((char)'[', ind);
+                                    int ind1 = line.IndexOf(']', ind);
+                                    int ind2 = line.LastIndexOf('[', ind);
                                     // Walk back over "].[" joins so the whole dotted reference is
                                     // captured. For example, in "[A].[Artikelgroep]" ind2 moves
                                     // from the second "[" to the first one. The ind2 - 2 > 0 guard
                                     // keeps Substring from reading before the start of the line.
-                                    while ((ind2 - 2 > 0) && (name.Substring(ind2 - 2, 3).Contains("].[")))
+                                    while ((ind2 - 2 > 0) && (line.Substring(ind2 - 2, 3).Contains("].[")))
                                     {
-                                        ind2 = name.LastIndexOf((char)'[', ind2 - 1);
+                                        ind2 = line.LastIndexOf('[', ind2 - 1);
                                     }
                                     // Skip lines where no bracket pair surrounds the level name;
                                     // they produce no template and stay in fldnew unchanged.
                                     if ((ind2 != -1) && (ind1 != -1))
                                     {
-                                        string trck = name.Substring(ind2, ind1 - ind2 + 1);
-                                        string trckold = trck.Replace(ARTGRP, "{0}");
-                                        string artgrp = name.Replace(trck, trckold);
-                                        str = artgrp.Trim();
+                                        string reference = line.Substring(ind2, ind1 - ind2 + 1);
+                                        string referenceTemplate = reference.Replace(ARTGRP, "{0}");
+                                        string lineTemplate = line.Replace(reference, referenceTemplate);
+                                        str = lineTemplate.Trim();
                                         artgricols.Add(new ArtGrpTemplate("", str));
                                     }
                                 }
