@@ -222,9 +222,9 @@ namespace LorvaTor
                         // plus ".rdl", so "/Sales/Monthly" gives "Monthly.rdl" and "Monthly" also
                         // gives "Monthly.rdl". The file-exists check above is not applied to this
                         // derived name.
-                        int len = link.LastIndexOf("/");
-                        if (len == -1) len = 0; else len++;
-                        rdl = link.Substring(len) + ".rdl";
+                        int pos = link.LastIndexOf("/");
+                        if (pos == -1) pos = 0; else pos++;
+                        rdl = link.Substring(pos) + ".rdl";
                     }
 
                     // Only the first Subscription element is read. "yes" is matched
@@ -360,9 +360,9 @@ namespace LorvaTor
                     st = "Deploying Subscription Sta --> ";
                     break;
             }
-            int len = currentNode.Text.IndexOf("--> ");
-            if (len != -1)
-                currentNode.Text = currentNode.Text.Remove(0, len + "--> ".Length);
+            int pos = currentNode.Text.IndexOf("--> ");
+            if (pos != -1)
+                currentNode.Text = currentNode.Text.Remove(0, pos + "--> ".Length);
 
             currentNode.Text = currentNode.Text.Insert(0, st);
             currentNode.EnsureVisible();
@@ -445,9 +445,9 @@ namespace LorvaTor
         {
             if (prevnode != null)
             {
-                int len = prevnode.Text.IndexOf("--> ");
-                if (len != -1)
-                    prevnode.Text = prevnode.Text.Remove(0, len + "--> ".Length);
+                int pos = prevnode.Text.IndexOf("--> ");
+                if (pos != -1)
+                    prevnode.Text = prevnode.Text.Remove(0, pos + "--> ".Length);
 
                 prevnode.NodeFont = prevfont;
                 prevnode.ForeColor = orgforecolor;
@@ -496,9 +496,9 @@ namespace LorvaTor
                 prevnode.ForeColor = orgforecolor;
                 prevnode.NodeFont = prevfont;
 
-                int len = prevnode.Text.IndexOf("--> ");
-                if (len != -1)
-                    prevnode.Text = prevnode.Text.Remove(0, len + "--> ".Length);
+                int pos = prevnode.Text.IndexOf("--> ");
+                if (pos != -1)
+                    prevnode.Text = prevnode.Text.Remove(0, pos + "--> ".Length);
             }
             prevnode = currentNode;
             prevfont = currentNode.NodeFont;

@@ -341,23 +341,23 @@ namespace LorvaTor
                 // The instance is the text after the last backslash. "SRV\INST" gives
                 // "ReportServer$INST", and "SRV" with no backslash gives "ReportServer$SRV". The
                 // result is empty only when the setting is empty or ends in a backslash.
-                string serVer = Program.settings.RIOlapServer.Substring(Program.settings.RIOlapServer.LastIndexOf('\\') + 1);
+                string instanceName = Program.settings.RIOlapServer.Substring(Program.settings.RIOlapServer.LastIndexOf('\\') + 1);
                 string name;
-                if (serVer == "")
+                if (instanceName == "")
                 {
                     name = "ReportServer";
                 }
                 else
                 {
-                    name = "ReportServer$" + serVer;
+                    name = "ReportServer$" + instanceName;
                 }
 
-                string instancename = string.Format("Win32_Service.Name='{0}'", name);
+                string servicePath = string.Format("Win32_Service.Name='{0}'", name);
                 string path = "";
 
                 // The WMI path has no machine name, so the service is looked up on the machine
                 // running this tool.
-                using (System.Management.ManagementObject obj = new System.Management.ManagementObject(new System.Management.ManagementPath(instancename)))
+                using (System.Management.ManagementObject obj = new System.Management.ManagementObject(new System.Management.ManagementPath(servicePath)))
                 {
                     path = GetStringFromQuotes((string)obj["PathName"]);
                 }
@@ -378,7 +378,7 @@ namespace LorvaTor
                 // A null resolver keeps Load from fetching external DTDs or entities.
                 doc.XmlResolver = null;
 
-                string tmp = string.Format("{0}\\web.config", path, serVer);
+                string tmp = string.Format("{0}\\web.config", path, instanceName);
                 doc.Load(tmp);
 
                 System.Xml.XPath.XPathNavigator nav = doc.CreateNavigator();
