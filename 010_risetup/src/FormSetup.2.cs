@@ -51,8 +51,6 @@ namespace risetup
                 SqlDataReader reader = cmd.ExecuteReader();
                 while (reader.Read())
                 {
-                    bool found = false;
-
                     // Quotes are doubled so a name stays inside its SQL literal, e.g. a'b becomes
                     // a''b.
                     string where = String.Format("where [article] = '{0}' and col.[name] = '{1}'",
@@ -77,7 +75,6 @@ namespace risetup
                             // Equals on the boxed values compares both the CLR type and the value.
                             if (!reader[prop].Equals(reader2[prop]))
                             {
-                                found = true;
                                 q = String.Format("Article [{0}], Column [{1}] : '{2}' RE={3}, RI={4} !", 
                                     (string)reader["article"], (string)reader["name"], prop, reader[prop], reader2[prop]);
                                 if (output_to_console)
@@ -91,7 +88,6 @@ namespace risetup
                     }
                     else
                     {
-                        found = true;
                         // The message lists the RE values of the four properties. Because of the
                         // format, the text reads "ontbreekt in RI : , length=..." with a comma
                         // right after the colon.
@@ -194,10 +190,10 @@ namespace risetup
             string output = "";
 
             // zoeken naar eerste ALTER-fragment
-            bool nog_te_vinden = false;
+            bool gevonden = false;
             while ((line = sr.ReadLine()) != null)
             {
-                if (!nog_te_vinden)
+                if (!gevonden)
                 {
                     // zoek naar 'ALTER statement' en vervang
                     string tekst_te_zoeken = "ALTER PROC";
@@ -206,7 +202,7 @@ namespace risetup
                     {
                         string origine = line.Remove(index, tekst_te_zoeken.Length);
                         line = origine.Insert(index, "CREATE PROC");
-                        nog_te_vinden = true;
+                        gevonden = true;
                     }
                 }
                 output += line + "\r\n";
@@ -554,12 +550,12 @@ namespace risetup
 
                 SqlCommand cmd = new SqlCommand("sp_databases", con);
                 cmd.CommandType = CommandType.StoredProcedure;
-                SqlDataReader carReader = cmd.ExecuteReader();
-                while (carReader.Read())
+                SqlDataReader reader = cmd.ExecuteReader();
+                while (reader.Read())
                 {
-                    comboBoxDbRI.Items.Add(carReader[0]);
+                    comboBoxDbRI.Items.Add(reader[0]);
                 }
-                carReader.Close();
+                reader.Close();
 
                 con.Close();
             }
@@ -780,12 +776,12 @@ namespace risetup
 
                 SqlCommand cmd = new SqlCommand("sp_databases", con);
                 cmd.CommandType = CommandType.StoredProcedure;
-                SqlDataReader carReader = cmd.ExecuteReader();
-                while (carReader.Read())
+                SqlDataReader reader = cmd.ExecuteReader();
+                while (reader.Read())
                 {
-                    comboBoxDbRE.Items.Add(carReader[0]);
+                    comboBoxDbRE.Items.Add(reader[0]);
                 }
-                carReader.Close();
+                reader.Close();
 
                 con.Close();
             }
@@ -874,12 +870,12 @@ namespace risetup
 
                 using (SqlCommand cmd = new SqlCommand(SQLDefaultLocations, con))
                 {
-                    using (SqlDataReader carReader = cmd.ExecuteReader())
+                    using (SqlDataReader reader = cmd.ExecuteReader())
                     {
-                        while (carReader.Read())
+                        while (reader.Read())
                         {
-                            default_data_location = (string)carReader[0];
-                            default_log_location = (string)carReader[1];
+                            default_data_location = (string)reader[0];
+                            default_log_location = (string)reader[1];
 
                             // The trailing backslash is trimmed so callers can append "\name",
                             // e.g. "D:\Data\" becomes "D:\Data". An empty path throws here and
@@ -899,7 +895,7 @@ namespace risetup
                             m_ri_data_location = default_data_location;
                             m_ri_log_location = default_log_location;
                         }
-                        carReader.Close();
+                        reader.Close();
                     }
                 }
 
@@ -948,15 +944,15 @@ namespace risetup
 
                 using (SqlCommand cmd = new SqlCommand(SQLDefaultLocations, con))
                 {
-                    using (SqlDataReader carReader = cmd.ExecuteReader())
+                    using (SqlDataReader reader = cmd.ExecuteReader())
                     {
-                        while (carReader.Read())
+                        while (reader.Read())
                         {
-                            default_data_location = (string)carReader[0];
-                            default_log_location = (string)carReader[1];
+                            default_data_location = (string)reader[0];
+                            default_log_location = (string)reader[1];
                             // This query needs a third column for the backup location, unlike
                             // GetSqlRILocations.
-                            default_backup_location = (string)carReader[2];
+                            default_backup_location = (string)reader[2];
 
                             if (default_data_location[default_data_location.Length - 1] == '\\')
                             {
@@ -981,7 +977,7 @@ namespace risetup
                                 textBoxReplicationLocation.Text = default_data_location + "\\ReplData";
                             }
                         }
-                        carReader.Close();
+                        reader.Close();
                     }
                 }
 
@@ -1023,13 +1019,13 @@ namespace risetup
 
                     using (SqlCommand cmd = new SqlCommand(query, con))
                     {
-                        using (SqlDataReader carReader = cmd.ExecuteReader())
+                        using (SqlDataReader reader = cmd.ExecuteReader())
                         {
-                            while (carReader.Read())
+                            while (reader.Read())
                             {
-                                comboBoxCompany.Items.Add(carReader[0]);
+                                comboBoxCompany.Items.Add(reader[0]);
                             }
-                            carReader.Close();
+                            reader.Close();
                         }
                     }
 

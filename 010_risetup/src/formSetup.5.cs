@@ -166,9 +166,9 @@ namespace risetup
             SqlConnection conn = null;
             try
 			{
-                string sql_path = "";
-                string ssas_path = "";
-                string stunnel_path = "";
+                string olap_service_path = "";
+                string engine_service_path = "";
+                string ssis_path = "";
 
                 GetInstanceAndMachineName(m_server_ri);
 
@@ -176,19 +176,19 @@ namespace risetup
 				// arguments, so only the quoted part is kept.
 				string query = string.Format("Win32_Service.Name='{0}'", SQLOlapServiceName);
                 using (ManagementObject service = new ManagementObject(new ManagementPath(query)))
-                    sql_path = GetStringFromQuotes((string)service["PathName"]); 
+                    olap_service_path = GetStringFromQuotes((string)service["PathName"]); 
 
                 query = string.Format("Win32_Service.Name='{0}'", SQLMSServiceName);
                 using (ManagementObject service = new ManagementObject(new ManagementPath(query)))
-                    ssas_path = GetStringFromQuotes((string)service["PathName"]);
+                    engine_service_path = GetStringFromQuotes((string)service["PathName"]);
 
                 query = string.Format("Win32_Service.Name='{0}'", SQLMSServiceName);
                 using (ManagementObject service = new ManagementObject(new ManagementPath(query)))
-                    ssas_path = GetStringFromQuotes((string)service["PathName"]);
+                    engine_service_path = GetStringFromQuotes((string)service["PathName"]);
 
                 // The environment variable is left unexpanded in the string and passed to netsh as
                 // written.
-                stunnel_path = string.Format(@"%ProgramFiles%\Microsoft SQL Server\{0}\DTS\Binn\MsDtsSrvr.exe", SqlPathVersion);
+                ssis_path = string.Format(@"%ProgramFiles%\Microsoft SQL Server\{0}\DTS\Binn\MsDtsSrvr.exe", SqlPathVersion);
 
                 string netsh_delete = @"advfirewall firewall del rule name=""{0}""";
                 string netsh_add = @"advfirewall firewall add rule name=""{0}"" dir=in action=allow program=""{1}"" enable=yes";
@@ -209,12 +209,12 @@ namespace risetup
 
                 arguments = string.Format(netsh_delete, "SSAS");
                 Run("netsh", arguments, true, null);
-                arguments = string.Format(netsh_add, "SSAS", ssas_path);
+                arguments = string.Format(netsh_add, "SSAS", engine_service_path);
                 Run("netsh", arguments, true, null);
 
                 arguments = string.Format(netsh_delete, "SSMS");
                 Run("netsh", arguments, true, null);
-                arguments = string.Format(netsh_add, "SSMS", sql_path);
+                arguments = string.Format(netsh_add, "SSMS", olap_service_path);
                 Run("netsh", arguments, true, null);
 
                 arguments = string.Format(netsh_delete, "SSRS");
@@ -225,7 +225,7 @@ namespace risetup
 
                 arguments = string.Format(netsh_delete, "SSIS");
                 Run("netsh", arguments, true, null);
-                arguments = string.Format(netsh_add, "SSIS", stunnel_path);
+                arguments = string.Format(netsh_add, "SSIS", ssis_path);
                 Run("netsh", arguments, true, null);
 
                 // Restarts SQL Server before connecting below.
