@@ -82,20 +82,20 @@ namespace risetup
                 // so the chosen item is "" when nothing earlier is picked.
                 this.comboBoxInstalled.Items.Add(new InstalledItem());
                 comboBoxInstalled.SelectedIndex = 0;
-                Microsoft.Win32.RegistryKey key123 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\risetup\installed");
-                if (key123 == null)
+                Microsoft.Win32.RegistryKey installedKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\risetup\installed");
+                if (installedKey == null)
                 {
                     ImportOldKeys();
                 }
                 // The key is opened again because ImportOldKeys may have just created it.
-                key123 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\risetup\installed");
-                if (key123 == null)
+                installedKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\risetup\installed");
+                if (installedKey == null)
                 {
                     DialogResult = DialogResult.OK;
                     Close();
                     return;
                 }
-                foreach (string item in key123.GetSubKeyNames())
+                foreach (string item in installedKey.GetSubKeyNames())
                 {
                     InstalledItem installed = new InstalledItem(item);
                     this.comboBoxInstalled.Items.Add(installed);

@@ -212,19 +212,19 @@ namespace risetup
         {
             try
             {
-                string dbAuth = "Pkt Privacy";
+                string protection_level = "Pkt Privacy";
 
                 // Servers reached through an HTTP endpoint get the "Connect" protection level. All
                 // others use packet privacy.
                 if (m_server_ri.ToUpper().Contains("HTTP"))
                 {
-                    dbAuth = "Connect";
+                    protection_level = "Connect";
                 }
 
                 string cs = String.Format("Provider={3};Cache Authentication=False;Persist Security Info=True;User ID='';Initial Catalog={0};Data Source={1};Impersonation Level=Impersonate;Location=;Mode=ReadWrite;Protection Level={2};Auto Synch Period=20000;Default Isolation Mode=0;Default MDX Visual Mode=0;MDX Compatibility=0;MDX Unique Name Style=0;Non Empty Threshold=0;SQLQueryMode=Calculated;Safety Options=2;Secured Cell Value=0;SQL Compatibility=0;Compression Level=0;Real Time Olap=False;Packet Size=4096",
                                              "",
                                              m_server_ri,
-                                             dbAuth,
+                                             protection_level,
                                              MSOLAP);
 
 
@@ -545,8 +545,8 @@ namespace risetup
                             this.Invoke(this.SetOutputDelegate, new Object[] { msg });
 
                             string pkg_path = string.Format("{0}\\{1}", pkg.Folder, pkg.Name);
-                            Package psbr = dts.LoadFromDtsServer(pkg_path, str_server, null);
-                            dts.SaveToXml(file_pkg, psbr, null);
+                            Package package = dts.LoadFromDtsServer(pkg_path, str_server, null);
+                            dts.SaveToXml(file_pkg, package, null);
                         }
                     }
                 }
@@ -580,23 +580,23 @@ namespace risetup
                     document.Load(files[0]);
 
                     XPathNavigator documentNode = document.CreateNavigator();
-                    XmlNamespaceManager slasinnenManager = new XmlNamespaceManager(documentNode.NameTable);
-                    slasinnenManager.AddNamespace("s", "http://schemas.microsoft.com/analysisservices/2003/engine");
-                    slasinnenManager.AddNamespace("xsd", "http://www.w3.org/2001/XMLSchema");
-                    slasinnenManager.AddNamespace("xsi", "http://www.w3.org/2001/XMLSchema-instance");
-                    slasinnenManager.AddNamespace("ddl2", "http://schemas.microsoft.com/analysisservices/2003/engine/2");
-                    slasinnenManager.AddNamespace("ddl2_2", "http://schemas.microsoft.com/analysisservices/2003/engine/2/2");
-                    slasinnenManager.AddNamespace("ddl100_100", "http://schemas.microsoft.com/analysisservices/2008/engine/100/100");
+                    XmlNamespaceManager nsmgr = new XmlNamespaceManager(documentNode.NameTable);
+                    nsmgr.AddNamespace("s", "http://schemas.microsoft.com/analysisservices/2003/engine");
+                    nsmgr.AddNamespace("xsd", "http://www.w3.org/2001/XMLSchema");
+                    nsmgr.AddNamespace("xsi", "http://www.w3.org/2001/XMLSchema-instance");
+                    nsmgr.AddNamespace("ddl2", "http://schemas.microsoft.com/analysisservices/2003/engine/2");
+                    nsmgr.AddNamespace("ddl2_2", "http://schemas.microsoft.com/analysisservices/2003/engine/2/2");
+                    nsmgr.AddNamespace("ddl100_100", "http://schemas.microsoft.com/analysisservices/2008/engine/100/100");
 
                     // The database ID in the Alter target and in the definition is set to
                     // m_olap_ri, so the deployment creates or replaces that database.
-                    XPathNavigator aNode = documentNode.SelectSingleNode("/s:Batch/s:Alter/s:Object/s:DatabaseID", slasinnenManager);
+                    XPathNavigator aNode = documentNode.SelectSingleNode("/s:Batch/s:Alter/s:Object/s:DatabaseID", nsmgr);
                     if (aNode != null)
                     {
                         aNode.SetValue(m_olap_ri);
                     }
                     
-                    XPathNavigator dbNode = documentNode.SelectSingleNode("/s:Batch/s:Alter/s:ObjectDefinition/s:Database", slasinnenManager);
+                    XPathNavigator dbNode = documentNode.SelectSingleNode("/s:Batch/s:Alter/s:ObjectDefinition/s:Database", nsmgr);
                     // Without a Database definition there is nothing to deploy, and the step ends
                     // silently.
                     if (dbNode == null)
@@ -604,13 +604,13 @@ namespace risetup
                         return;
                     }
 
-                    aNode = dbNode.SelectSingleNode("s:ID", slasinnenManager);
+                    aNode = dbNode.SelectSingleNode("s:ID", nsmgr);
                     if (aNode != null)
                     {
                         aNode.SetValue(m_olap_ri);
                     }
 
-                    aNode = dbNode.SelectSingleNode("s:Name", slasinnenManager);
+                    aNode = dbNode.SelectSingleNode("s:Name", nsmgr);
                     if (aNode != null)
                     {
                         aNode.SetValue(m_olap_ri);
@@ -635,7 +635,7 @@ namespace risetup
                                                 m_db_ri,
                                                 SQLNCLI
                                             );
-                    aNode = dbNode.SelectSingleNode("s:DataSources/s:DataSource/s:ConnectionString", slasinnenManager);
+                    aNode = dbNode.SelectSingleNode("s:DataSources/s:DataSource/s:ConnectionString", nsmgr);
                     if (aNode != null)
                     {
                         aNode.SetValue(cs);
@@ -648,39 +648,39 @@ namespace risetup
                     {
                         this.Invoke(this.SetOutputDelegate, new Object[] { "Prepare for Standard Edition :" });
                         this.Invoke(this.SetOutputDelegate, new Object[] { "Update Cube."});
-                        aNode = documentNode.SelectSingleNode("//s:Cube[s:ID = \"Logistics\"]/s:Name", slasinnenManager);
+                        aNode = documentNode.SelectSingleNode("//s:Cube[s:ID = \"Logistics\"]/s:Name", nsmgr);
                         if (aNode != null)
                         {
                             aNode.SetValue("Logistics");
                         }
                         this.Invoke(this.SetOutputDelegate, new Object[] { "Ripping Translations." });
-                        XPathNodeIterator itNode = documentNode.Select("//s:Translations", slasinnenManager);
+                        XPathNodeIterator itNode = documentNode.Select("//s:Translations", nsmgr);
                         while (itNode.MoveNext())
                         {
                             itNode.Current.DeleteSelf();
                             // DeleteSelf changes the document under the iterator, so the select
                             // runs again after each delete. The loop ends when a fresh select
                             // finds no node left.
-                            itNode = documentNode.Select("//s:Translations", slasinnenManager);
+                            itNode = documentNode.Select("//s:Translations", nsmgr);
                         }
-                        itNode = documentNode.Select("//s:UnknownMemberTranslations", slasinnenManager);
+                        itNode = documentNode.Select("//s:UnknownMemberTranslations", nsmgr);
                         while (itNode.MoveNext())
                         {
                             itNode.Current.DeleteSelf();
-                            itNode = documentNode.Select("//s:UnknownMemberTranslations", slasinnenManager);
+                            itNode = documentNode.Select("//s:UnknownMemberTranslations", nsmgr);
                         }
-                        itNode = documentNode.Select("//s:AllMemberTranslations", slasinnenManager);
+                        itNode = documentNode.Select("//s:AllMemberTranslations", nsmgr);
                         while (itNode.MoveNext())
                         {
                             itNode.Current.DeleteSelf();
-                            itNode = documentNode.Select("//s:AllMemberTranslations", slasinnenManager);
+                            itNode = documentNode.Select("//s:AllMemberTranslations", nsmgr);
                         }
                         this.Invoke(this.SetOutputDelegate, new Object[] { "Ripping Perspectives." });
-                        itNode = documentNode.Select("//s:Perspectives", slasinnenManager);
+                        itNode = documentNode.Select("//s:Perspectives", nsmgr);
                         while (itNode.MoveNext())
                         {
                             itNode.Current.DeleteSelf();
-                            itNode = documentNode.Select("//s:Perspectives", slasinnenManager);
+                            itNode = documentNode.Select("//s:Perspectives", nsmgr);
                         }
                         this.Invoke(this.SetOutputDelegate, new Object[] { "Prepare for Standard Edition.  Done." });
                     }

@@ -24,18 +24,18 @@ namespace risetup
             }
 
             string sqlCmd;
-            SqlConnection dbCmd = null;
-            SqlConnection catalogCmd = null;
+            SqlConnection msdbConn = null;
+            SqlConnection riConn = null;
 
-            string m_server_tmp;
+            string sourceServer;
 
             if (this.m_type_server == RITypeServer.RIStandAloneWithoutReplication)
             {
-                m_server_tmp = this.m_server_re;
+                sourceServer = this.m_server_re;
             }
             else
             {
-                m_server_tmp = this.m_server_ri;
+                sourceServer = this.m_server_ri;
             }
 
 
@@ -46,7 +46,7 @@ namespace risetup
                 try
                 {
                     connection = new System.Data.SqlClient.SqlConnection(string.Format(this.SQLConnectionString,
-                        m_server_tmp, "", this.SQLConnectionTimeout));
+                        sourceServer, "", this.SQLConnectionTimeout));
 
                     connection.Open();
 
@@ -144,9 +144,9 @@ namespace risetup
                 }
 
                 // We beginnen al met het aanmaken van Jobs, zodat de fouten direct in de DB gemeld kunnen worden.
-                catalogCmd = new System.Data.SqlClient.SqlConnection(string.Format(this.SQLConnectionString,
+                riConn = new System.Data.SqlClient.SqlConnection(string.Format(this.SQLConnectionString,
                     m_server_ri, this.m_db_ri, this.SQLConnectionTimeout));
-                catalogCmd.Open();
+                riConn.Open();
 
                 // The job name carries both the cube and the company, so each company on the
                 // server keeps its own job.
@@ -155,40 +155,40 @@ namespace risetup
                 // Jobs are dropped before they are created, so a rerun replaces them instead of
                 // failing on a duplicate name. The drop is silent because on a first run the job
                 // does not exist yet.
-                RunQuerySilent(catalogCmd, string.Format(SQLDropJob, "Update Analysis"), false);
+                RunQuerySilent(riConn, string.Format(SQLDropJob, "Update Analysis"), false);
 
                 // The job's start value defaults to 20000. On the JALBEVEL domain it is spread out
                 // as 20000 + r*500 with r in 0..10, giving values from 20000 to 25000 in steps of
                 // 500.
-                int randomNumber = 20000;
+                int jobStartTime = 20000;
                 string userDomainName = Environment.GetEnvironmentVariable("USERDOMAIN");
                 if (userDomainName.ToUpper() == "JALBEVEL")
                 {
                     Random rnd = new Random();
                     int r = rnd.Next(0, 11);
-                    randomNumber = 20000 + (r * 5 * 100);
+                    jobStartTime = 20000 + (r * 5 * 100);
                 }
-                sqlCmd = string.Format(SQLCreateJobUpdateAnalysis, this.m_server_ri, "Update Analysis", randomNumber);
-                this.RunQuery(catalogCmd, sqlCmd);
+                sqlCmd = string.Format(SQLCreateJobUpdateAnalysis, this.m_server_ri, "Update Analysis", jobStartTime);
+                this.RunQuery(riConn, sqlCmd);
 
-                RunQuerySilent(catalogCmd, string.Format(SQLDropJob, olapTask), false);
+                RunQuerySilent(riConn, string.Format(SQLDropJob, olapTask), false);
                 sqlCmd = string.Format(this.SQLCreateJob, this.m_server_ri, olapTask);
-                this.RunQuery(catalogCmd, sqlCmd);
+                this.RunQuery(riConn, sqlCmd);
 
-                dbCmd = new System.Data.SqlClient.SqlConnection(string.Format(this.SQLConnectionString,
+                msdbConn = new System.Data.SqlClient.SqlConnection(string.Format(this.SQLConnectionString,
                         m_server_ri, "msdb", this.SQLConnectionTimeout));
-                dbCmd.Open();
+                msdbConn.Open();
 
 
-                // This is a separate msdb connection, because dbCmd is still busy with the
+                // This is a separate msdb connection, because msdbConn is still busy with the
                 // sp_help_job reader while schedules are looked up.
-                SqlConnection dateMsdbCmd = new System.Data.SqlClient.SqlConnection(string.Format(this.SQLConnectionString,
+                SqlConnection scheduleConn = new System.Data.SqlClient.SqlConnection(string.Format(this.SQLConnectionString,
                         m_server_ri, "msdb", this.SQLConnectionTimeout));
-                dateMsdbCmd.Open();
+                scheduleConn.Open();
                 SqlCommand cmd = new SqlCommand();
                 // A CommandTimeout of 0 means no time limit for sp_help_job.
                 cmd.CommandTimeout = 0;
-                cmd.Connection = dbCmd;
+                cmd.Connection = msdbConn;
                 cmd.CommandText = string.Format(@"sp_help_job");
 
                 try
@@ -201,9 +201,9 @@ namespace risetup
                         string keepJobName = "";
                         while (rdr.Read())
                         {
-                            // Jobs are worked on while this reader is still open on dbCmd. Every
-                            // other command in the loop therefore goes through catalogCmd or
-                            // dateMsdbCmd, because a second command on a connection with an open
+                            // Jobs are worked on while this reader is still open on msdbConn. Every
+                            // other command in the loop therefore goes through riConn or
+                            // scheduleConn, because a second command on a connection with an open
                             // reader fails.
                             jobname = (string)rdr["name"];
 
@@ -217,12 +217,12 @@ namespace risetup
                                 // ...) of the single "Update Analysis" job, in the order
                                 // sp_help_job returns them.
                                 sqlCmd = string.Format(this.SQLCreateJobStep, m_server_ri, "Update Analysis", jobname, m_db_ri, jobCounter);
-                                RunQuery(catalogCmd, sqlCmd);
+                                RunQuery(riConn, sqlCmd);
 
                                 int schedule_id = -1;
                                 // check of schedule wordt gebruikt
                                 SqlCommand schedulCmd = new SqlCommand();
-                                schedulCmd.Connection = dateMsdbCmd;
+                                schedulCmd.Connection = scheduleConn;
                                 schedulCmd.CommandText = @"sp_help_jobschedule @job_name = @jobName";
                                 schedulCmd.Parameters.AddWithValue("@jobName", jobname);
 
@@ -247,7 +247,7 @@ namespace risetup
                                     // stays one T-SQL string literal.
                                     sqlCmd = string.Format(@"sp_detach_schedule @job_name='{0}', @schedule_id = {1}",
                                         jobname.Replace("'", "''"), schedule_id);
-                                    RunQuery(catalogCmd, sqlCmd);
+                                    RunQuery(riConn, sqlCmd);
                                 }
                             }
                         }
@@ -257,7 +257,7 @@ namespace risetup
                         // Create Copy Foto Step after olap tasks
                         jobCounter++;
                         sqlCmd = string.Format(SQLCreateJobStepFoto, "Update Analysis", jobCounter);
-                        RunQuery(catalogCmd, sqlCmd);
+                        RunQuery(riConn, sqlCmd);
                         
                         // The last step's outcome is set to end the job: success quits with
                         // success and failure quits with failure. This happens only when at least
@@ -266,7 +266,7 @@ namespace risetup
                         {
                             sqlCmd = string.Format(@"sp_update_jobstep @job_name='{0}', @step_id={1}, @on_success_action=1, @on_fail_action=2",
                                 "Update Analysis", jobCounter);
-                            RunQuery(catalogCmd, sqlCmd);
+                            RunQuery(riConn, sqlCmd);
                         }
 
                     }
@@ -277,11 +277,11 @@ namespace risetup
                 if (this.m_type_server == RITypeServer.RERIDedicated)
                 {
                     sqlCmd = string.Format(SQLCheckRERIEstafette, m_db_re, m_company);
-                    RunQuery(catalogCmd, sqlCmd);
+                    RunQuery(riConn, sqlCmd);
 
                     // Check Estafette for RERI
                     sqlCmd = string.Format(@"USE [{0}]", m_db_ri);
-                    RunQuery(catalogCmd, sqlCmd);
+                    RunQuery(riConn, sqlCmd);
 
                     sqlCmd = string.Format(
                     @"SELECT JOB.[Enabled] as [JOB Enabled], STEP.[Enabled] as [STEP Enabled]
@@ -295,7 +295,7 @@ namespace risetup
                         STEP.[Object Type] = 5
                         AND STEP.[Object No_] = 11019454", m_db_re, m_company);
 
-                    SqlCommand validateEstafetteEnabled = new SqlCommand(sqlCmd, catalogCmd);
+                    SqlCommand validateEstafetteEnabled = new SqlCommand(sqlCmd, riConn);
                     SqlDataReader validateEstafetteEnabledRdr = validateEstafetteEnabled.ExecuteReader();
                     byte jobIsEnabled = 0;
                     byte jobStepIsEnabled = 0;
@@ -324,17 +324,17 @@ namespace risetup
                     }
                 }
 
-                if (dateMsdbCmd != null && dateMsdbCmd.State == ConnectionState.Open)
+                if (scheduleConn != null && scheduleConn.State == ConnectionState.Open)
                 {
-                    dateMsdbCmd.Close();
+                    scheduleConn.Close();
                 }
 
                 string olapBackUp = "RI Back Up Database - " + this.m_db_ri + " - " + this.m_company;
-                RunQuerySilent(catalogCmd, string.Format(SQLDropJob, olapBackUp), false);
+                RunQuerySilent(riConn, string.Format(SQLDropJob, olapBackUp), false);
                                 
                 // The backup and price jobs are created from the msdb context, so the database is
                 // switched on the shared connection first.
-                cmd = new SqlCommand("USE [msdb]", catalogCmd);
+                cmd = new SqlCommand("USE [msdb]", riConn);
                 cmd.CommandTimeout = SQLCommandTimeout;
                 cmd.ExecuteNonQuery();
 
@@ -344,23 +344,23 @@ namespace risetup
                 {
                     compression = ", COMPRESSION";
                 }
-                cmd = new SqlCommand(string.Format(SQLCreateBackupJobSSAS, m_server_ri, m_db_ri, m_backup_location, m_olap_ri, compression, olapBackUp), catalogCmd);
+                cmd = new SqlCommand(string.Format(SQLCreateBackupJobSSAS, m_server_ri, m_db_ri, m_backup_location, m_olap_ri, compression, olapBackUp), riConn);
                 cmd.CommandTimeout = SQLCommandTimeout;
                 cmd.ExecuteNonQuery();
 
                 string olapPrices = "Process Prices - " + this.m_olap_ri + " - " + this.m_company;
-                RunQuerySilent(catalogCmd, string.Format(SQLDropJob, olapPrices), false);
+                RunQuerySilent(riConn, string.Format(SQLDropJob, olapPrices), false);
 
                 // No price job is created for edition 2, but any old price job has already been
                 // dropped above.
                 if (this.editionNumber != 2)
                 {
-                    cmd = new SqlCommand("USE [msdb]", catalogCmd);
+                    cmd = new SqlCommand("USE [msdb]", riConn);
                     cmd.CommandTimeout = SQLCommandTimeout;
                     cmd.ExecuteNonQuery();
 
                     sqlCmd = string.Format(SQLCreatePriceJob, m_server_ri, m_olap_ri, olapPrices);
-                    cmd = new SqlCommand(sqlCmd, catalogCmd);
+                    cmd = new SqlCommand(sqlCmd, riConn);
                     cmd.CommandTimeout = SQLCommandTimeout;
                     cmd.ExecuteNonQuery();
                 }
@@ -370,12 +370,12 @@ namespace risetup
                     if (this.m_type_server == RITypeServer.RERIDedicated)
                     {
                         sqlCmd = string.Format(@"USE [{0}]", this.m_db_ri);
-                        cmd = new SqlCommand(sqlCmd, catalogCmd);
+                        cmd = new SqlCommand(sqlCmd, riConn);
                         cmd.CommandTimeout = SQLCommandTimeout;
                         cmd.ExecuteNonQuery();
 
                         sqlCmd = @"SELECT [distribution_agent] FROM [MSreplication_subscriptions] where [publisher_db] = @publisherDb";
-                        cmd = new SqlCommand(sqlCmd, catalogCmd);
+                        cmd = new SqlCommand(sqlCmd, riConn);
                         cmd.Parameters.AddWithValue("@publisherDb", this.m_db_re ?? "");
                         SqlDataReader rdr = cmd.ExecuteReader();
                         string distributionAgent = "";
@@ -449,19 +449,19 @@ pause
                         new object[] { sqlCmd, false });
                 }
 
-                dbCmd.Close();
-                catalogCmd.Close();
+                msdbConn.Close();
+                riConn.Close();
             }
             catch (Exception e)
             {
-                if (dbCmd != null && dbCmd.State == ConnectionState.Open)
+                if (msdbConn != null && msdbConn.State == ConnectionState.Open)
                 {
-                    dbCmd.Close();
+                    msdbConn.Close();
                 }
 
-                if (catalogCmd != null && catalogCmd.State == ConnectionState.Open)
+                if (riConn != null && riConn.State == ConnectionState.Open)
                 {
-                    catalogCmd.Close();
+                    riConn.Close();
                 }
 
                 throw e;
@@ -512,18 +512,18 @@ pause
 
         public static bool IsIncrementalSiteIDCreationSet()
         {
-            RegistryKey seccom = null;
+            RegistryKey inetMgrKey = null;
             try
             {
-                seccom = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\InetMgr\Parameters", false);
-                if (seccom == null)
+                inetMgrKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\InetMgr\Parameters", false);
+                if (inetMgrKey == null)
                 {
                     return false;
                 }
                 // The value is unboxed to int, so a REG_DWORD is expected. Any other stored type
                 // lands in the catch and counts as "not set".
-                int intSeccom = (int)seccom.GetValue("IncrementalSiteIDCreation", 0);
-                if (intSeccom == 1)
+                int incrementalSiteIdCreation = (int)inetMgrKey.GetValue("IncrementalSiteIDCreation", 0);
+                if (incrementalSiteIdCreation == 1)
                 {
                     return true;
                 }
@@ -534,10 +534,10 @@ pause
             }
             finally
             {
-                if (seccom != null)
+                if (inetMgrKey != null)
                 {
-                    seccom.Close();
-                    seccom = null;
+                    inetMgrKey.Close();
+                    inetMgrKey = null;
                 }
             }
             return false;
@@ -573,14 +573,14 @@ pause
                 if (string.IsNullOrEmpty(siteName))
                     throw new ArgumentNullException("siteName", "CreateWebSite: siteName is null or empty.");
 
-                using (ServerManager webServerShell = new ServerManager())
+                using (ServerManager serverManager = new ServerManager())
                 {
-                    Site site = webServerShell.Sites.CreateElement();
-                    site.Id = GenerateNewSiteID(webServerShell, siteName);
+                    Site site = serverManager.Sites.CreateElement();
+                    site.Id = GenerateNewSiteID(serverManager, siteName);
                     site.SetAttributeValue("name", siteName);
 
-                    webServerShell.Sites.Add(site);
-                    webServerShell.CommitChanges();
+                    serverManager.Sites.Add(site);
+                    serverManager.CommitChanges();
                 }
             }
             catch (Exception e)
@@ -608,9 +608,9 @@ pause
                         throw new ArgumentNullException("password", "CreateApplicationPool: password is null or empty.");
                 }
 
-                using (ServerManager webServerShell = new ServerManager())
+                using (ServerManager serverManager = new ServerManager())
                 {
-                    ApplicationPool newAppPool = webServerShell.ApplicationPools.Add(applicationPoolName);
+                    ApplicationPool newAppPool = serverManager.ApplicationPools.Add(applicationPoolName);
                     if (identityType == ProcessModelIdentityType.SpecificUser)
                     {
                         newAppPool.ProcessModel.IdentityType = ProcessModelIdentityType.SpecificUser;
@@ -631,7 +631,7 @@ pause
                     if (periodicRestartPrivateMemory > 0) newAppPool.Recycling.PeriodicRestart.PrivateMemory = periodicRestartPrivateMemory;
                     if (periodicRestartTime != TimeSpan.MinValue) newAppPool.Recycling.PeriodicRestart.Time = periodicRestartTime;
 
-                    webServerShell.CommitChanges();
+                    serverManager.CommitChanges();
                 }
             }
             catch (Exception e)
@@ -708,18 +708,18 @@ pause
                 if (node != null) node.SetValue("7200");
                 doc.Save(filename_Ini);
 
-                using (ServerManager webServerShell = new ServerManager())
+                using (ServerManager serverManager = new ServerManager())
                 {
                     string applicationName = "OLAP";
 
                     // The existing OLAP pool is removed and committed before CreateApplicationPool
                     // adds it again with a separate ServerManager. Adding it without this step
                     // would clash with the existing name.
-                    ApplicationPool applicationPool = webServerShell.ApplicationPools[applicationName];
+                    ApplicationPool applicationPool = serverManager.ApplicationPools[applicationName];
                     if (applicationPool != null)
                     {
-                        webServerShell.ApplicationPools.Remove(applicationPool);
-                        webServerShell.CommitChanges();
+                        serverManager.ApplicationPools.Remove(applicationPool);
+                        serverManager.CommitChanges();
                     }
 
                     // Zero and TimeSpan.MinValue mean "leave the IIS default". Here the
@@ -728,7 +728,7 @@ pause
                     CreateApplicationPool(applicationName, ProcessModelIdentityType.ApplicationPoolIdentity, "", "", "v2.0",
                         true, false, ManagedPipelineMode.Classic, 1000, new TimeSpan(0, 20, 0), 0, new TimeSpan(0, 0, 0));
 
-                    Site site = webServerShell.Sites["Default Web Site"];
+                    Site site = serverManager.Sites["Default Web Site"];
                     try
                     {
                         Application app = site.Applications["/OLAP"];
@@ -745,9 +745,9 @@ pause
                     // errors are ignored, so a missing site or app does not stop this.
                     Application application = site.Applications.Add("/OLAP", dest_OlapIsapiFolder);
                     application.ApplicationPoolName = "OLAP";
-                    webServerShell.CommitChanges();
+                    serverManager.CommitChanges();
 
-                    Configuration config = webServerShell.GetApplicationHostConfiguration();
+                    Configuration config = serverManager.GetApplicationHostConfiguration();
                     ConfigurationSection handlers = config.GetSection("system.webServer/handlers", "Default Web Site/OLAP");
                     ConfigurationElementCollection handlersCollection = handlers.GetCollection();
                     foreach (ConfigurationElement removeElement in handlersCollection)
@@ -773,9 +773,9 @@ pause
                     // The handler is inserted at position 0, so it comes before the inherited
                     // handlers for *.dll.
                     handlersCollection.AddAt(0, addElement);
-                    webServerShell.CommitChanges();
+                    serverManager.CommitChanges();
 
-                    config = webServerShell.GetApplicationHostConfiguration();
+                    config = serverManager.GetApplicationHostConfiguration();
                     ConfigurationSection isapiCgiRestriction = config.GetSection("system.webServer/security/isapiCgiRestriction");
                     ConfigurationElementCollection cgiRestrictionCollection = isapiCgiRestriction.GetCollection();
                     foreach (ConfigurationElement removeElement in cgiRestrictionCollection)
@@ -796,14 +796,14 @@ pause
                     addElement["groupId"] = "OLAP";
                     addElement["description"] = "OLAP";
                     cgiRestrictionCollection.Add(addElement);
-                    webServerShell.CommitChanges();
+                    serverManager.CommitChanges();
 
                     using (ServerManager serverManager_auth_win = new ServerManager())
                     {
-                        config = webServerShell.GetApplicationHostConfiguration();
+                        config = serverManager.GetApplicationHostConfiguration();
                         ConfigurationSection authWindows = config.GetSection("system.webServer/security/authentication/windowsAuthentication", "Default Web Site/OLAP");
                         authWindows["enabled"] = true;
-                        webServerShell.CommitChanges();
+                        serverManager.CommitChanges();
 
                         serverManager_auth_win.CommitChanges();
                     }
