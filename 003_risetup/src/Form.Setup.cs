@@ -684,7 +684,7 @@ namespace risetup
     private void RestartSQLServer(string db)
     {
       GetInstanceAndMachineName(m_server_ri);
-      if ((int)m_type_server == (int)RITypeServer.RIStandAlone)
+      if (m_type_server == RITypeServer.RIStandAlone)
       {
         if (m_sqlserver_restarted == false)
         {
@@ -768,7 +768,7 @@ namespace risetup
         conn = new SqlConnection(string.Format(SQLConnectionString, m_server_ri, m_db_ri, SQLConnectionTimeout));
         conn.Open();
 
-        if ((int)m_type_server == (int)RITypeServer.RIStandAlone)
+        if (m_type_server == RITypeServer.RIStandAlone)
         {
           // cleanup replication share
           if (System.IO.Directory.Exists(m_replication_location))
@@ -818,7 +818,7 @@ namespace risetup
       {
         try
         {
-          if ((int)m_type_server == (int)RITypeServer.RIStandAlone)
+          if (m_type_server == RITypeServer.RIStandAlone)
           {
             // create distributor (who knows orignal installation)
             String sql = string.Format("sp_removedbreplication");
@@ -893,7 +893,7 @@ namespace risetup
         if (m_template == "Replicatie Artikelen Herstellen")
         {
 
-          if ((int)m_type_server != (int)RITypeServer.RIStandAlone)
+          if (m_type_server != RITypeServer.RIStandAlone)
           {
             form.Invoke(new SetOutput(OnSetOutput), "Geen stand-alone omgeving !");
 
@@ -999,7 +999,7 @@ namespace risetup
 
 
         // RE initialiseren
-        if ((int)m_type_server == (int)RITypeServer.RIStandAlone)
+        if (m_type_server == RITypeServer.RIStandAlone)
         {
           string sql = "sp_removedbreplication";
           RunQuery(conn, sql);
@@ -1010,7 +1010,7 @@ namespace risetup
             sql = SQLDropDistributorRE;
             RunQuerySilent(conn, sql, false);
 
-            if ((int)m_type_server == (int)RITypeServer.RIStandAlone)
+            if (m_type_server == RITypeServer.RIStandAlone)
             {
               sql = string.Format(SQLConfigureDistributorRE, m_server_ri, SQLPassword);
               RunQuery(conn, sql);
@@ -1038,10 +1038,9 @@ namespace risetup
         RunQuery(conn, script);
         Configure_sp_update_publication(conn);
 
-        string sql2 = string.Format("sp_update_publication");
         // If this call throws, the catch below closes the connection and passes the error to the
         // caller.
-        RunQuery(conn, sql2); // may fail
+        RunQuery(conn, "sp_update_publication"); // may fail
 
         conn.Close();
       }

@@ -385,8 +385,7 @@ namespace risetup
                         bReplace = false;
                         // The `to` text is put at the start of the line. Any text before the match
                         // moves after it, for example "  ALTER PROC x" becomes "CREATE PROC  x".
-                        string new_line = to + line.Remove(pos, from.Length);
-                        line = new_line;
+                        line = to + line.Remove(pos, from.Length);
                     }
                     // A line that already holds `to` also ends the replacement, so a later
                     // occurrence of `from` in the body stays as written.

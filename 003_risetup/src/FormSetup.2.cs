@@ -95,14 +95,14 @@ namespace risetup {
 		private void OnStartTrace() {
 			// Servers reached over HTTP use Protection Level Connect; all others ask for packet
 			// privacy.
-			string Integrated_Security = "Pkt Privacy";
+			string protection_level = "Pkt Privacy";
 			if (m_server_ri.ToUpper().Contains("HTTP")) {
-				Integrated_Security = "Connect";
+				protection_level = "Connect";
 			}
 			string connstr = "Provider={3};Cache Authentication=False;Persist Security Info=True;User ID='';Initial Catalog={0};Data Source={1};Impersonation Level=Impersonate;Location=;Mode=ReadWrite;Protection Level={2};Auto Synch Period=20000;Default Isolation Mode=0;Default MDX Visual Mode=0;MDX Compatibility=0;MDX Unique Name Style=0;Non Empty Threshold=0;SQLQueryMode=Calculated;Safety Options=2;Secured Cell Value=0;SQL Compatibility=0;Compression Level=0;Real Time Olap=False;Packet Size=4096";
 			// Placeholders: {0} catalog from m_olap_ri, {1} data source from m_server_ri, {2}
 			// protection level, {3} provider.
-			connstr = String.Format(connstr, m_olap_ri, m_server_ri, Integrated_Security, MSOLAP);
+			connstr = String.Format(connstr, m_olap_ri, m_server_ri, protection_level, MSOLAP);
 
 			server = new Microsoft.AnalysisServices.Server();
 			server.Connect(connstr);
@@ -302,7 +302,7 @@ namespace risetup {
 								richTextBoxOutput.Text = "Snapshot Agent Status :\r\n" + sqlReader["s_comments"].ToString();
 								timer.Stop();
 								timer.Enabled = false;
-								richTextBoxOutput.Text = (string)output_save;
+								richTextBoxOutput.Text = output_save;
 								AutoResetEvent autoEvent = ((AutoResetEvent)waitHandles[0]);
 								autoEvent.Set();
 							} else if (!(sqlReader["l_status"] is DBNull) && (
@@ -321,7 +321,7 @@ namespace risetup {
 								}
 								timer.Stop();
 								timer.Enabled = false;
-								richTextBoxOutput.Text = (string)output_save;
+								richTextBoxOutput.Text = output_save;
 								AutoResetEvent autoEvent = ((AutoResetEvent)waitHandles[0]);
 								autoEvent.Set();
 							}
@@ -340,7 +340,7 @@ namespace risetup {
 								richTextBoxOutput.Text = "Snapshot Agent Status :\r\n" + sqlReader["message"].ToString();
 								timer.Stop();
 								timer.Enabled = false;
-								richTextBoxOutput.Text = (string)output_save;
+								richTextBoxOutput.Text = output_save;
 								AutoResetEvent autoEvent = ((AutoResetEvent)waitHandles[0]);
 								autoEvent.Set();
 							} else {
@@ -349,7 +349,7 @@ namespace risetup {
 								}
 								timer.Stop();
 								timer.Enabled = false;
-								richTextBoxOutput.Text = (string)output_save;
+								richTextBoxOutput.Text = output_save;
 								AutoResetEvent autoEvent = ((AutoResetEvent)waitHandles[0]);
 								autoEvent.Set();
 							}
@@ -364,7 +364,7 @@ namespace risetup {
 					sqlReader.Close();
 				}
 				timer.Stop();
-				richTextBoxOutput.Text = (string)output_save;
+				richTextBoxOutput.Text = output_save;
 				AutoResetEvent autoEvent = ((AutoResetEvent)waitHandles[0]);
 				autoEvent.Set();
 				throw exception;
@@ -473,7 +473,6 @@ namespace risetup {
 			// The completion message appears only when Versie is checked and the install was not
 			// cancelled.
 			if (OnSetSelectedTreeNode("Versie")) {
-				string template = (string)comboBoxTemplate.SelectedItem;
 				string message = String.Format("Installie is afgerond.\nCubeVersion : {0}", CubeVersion);
 				MessageBox.Show(this, message, "RI-Installatie",
 					MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -487,7 +486,6 @@ namespace risetup {
 			timer_common.Enabled = false;
 			timer_common.Stop();
 
-			string template = (string)comboBoxTemplate.SelectedItem;
 			string message = "Installie is afgerond met fouten !\n";
 			MessageBox.Show(this, message, "RI-Installatie",
 				MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -910,8 +908,8 @@ namespace risetup {
 						wtr.Write(surrogateQuery);
 					}
 					wtr.Close();
-					string update = String.Format("Fout gevonden in {0}.\r\nLos de fout op.\r\n{1}", ex.Procedure, ex.Message);
-					form.Invoke(new SqlErrorEdit(OnSqlError), file, update);
+					string message = String.Format("Fout gevonden in {0}.\r\nLos de fout op.\r\n{1}", ex.Procedure, ex.Message);
+					form.Invoke(new SqlErrorEdit(OnSqlError), file, message);
 					// A fresh handle is made for each error. Whoever resumes the install must set
 					// waitHandles[0], and a cancel must set it too, or the cancellation check
 					// below is never reached.
@@ -945,8 +943,8 @@ namespace risetup {
 			} catch (SqlException ex) {
 				string file = Path.GetTempFileName() + ".sql";
 				CopySP2File(conn, "sp_create", file);
-				string update = String.Format("Fout gevonden in {0}.\r\nLos de fout op.\r\n{1}", ex.Procedure, ex.Message);
-				form.Invoke(form.SqlErrorDelegate, file, update);
+				string message = String.Format("Fout gevonden in {0}.\r\nLos de fout op.\r\n{1}", ex.Procedure, ex.Message);
+				form.Invoke(form.SqlErrorDelegate, file, message);
 				waitHandles = new WaitHandle[] { new AutoResetEvent(false) };
 				WaitHandle.WaitAll(waitHandles);
 				if (backgroundWorker.CancellationPending) {

@@ -62,14 +62,12 @@ namespace risetup
                 pos = buf.IndexOf("exec sp_create_indexes", StringComparison.CurrentCultureIgnoreCase);
                 if (pos != -1)
                 {
-                    txt = buf.Insert(pos, "--");
-                    buf = txt;
+                    buf = buf.Insert(pos, "--");
                 }
                 pos = buf.IndexOf("exec sp_create_mw_indexes", StringComparison.CurrentCultureIgnoreCase);
                 if (pos != -1)
                 {
-                    txt = buf.Insert(pos, "--");
-                    buf = txt;
+                    buf = buf.Insert(pos, "--");
                 }
                 // Chunks are concatenated without separators because each sp_helptext row already
                 // ends with its own line break.

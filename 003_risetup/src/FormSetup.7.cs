@@ -330,12 +330,12 @@ namespace risetup
                     }
                 }
 
-                string impersonation_level = "Pkt Privacy";
+                string protection_level = "Pkt Privacy";
                 // A server name containing "HTTP" means an HTTP connection, which gets the Connect
                 // protection level; any other name gets Pkt Privacy.
                 if (m_server_ri.ToUpper().Contains("HTTP"))
                 {
-                    impersonation_level = "Connect";
+                    protection_level = "Connect";
                 }
 
                 string connection = string.Format(
@@ -362,7 +362,7 @@ namespace risetup
                     "Compression Level=0;" +
                     "Real Time Olap=False;" +
                     "Packet Size=4096",
-                    m_olap_ri, m_server_ri, impersonation_level, MSOLAP);
+                    m_olap_ri, m_server_ri, protection_level, MSOLAP);
 
                 // This connection is opened only inside this method and is disconnected again
                 // before the package is saved; the catch block disconnects it on failure.
@@ -541,11 +541,11 @@ namespace risetup
 		/// </summary>
 		private void comboBoxAnalysisRI_DropDown(object sender, System.EventArgs e)
 		{			
-			string impersonation_level = "Pkt Privacy";
+			string protection_level = "Pkt Privacy";
 			string server_name = comboBoxServerRI.Text;
 			if (server_name.ToUpper().Contains("HTTP"))
 			{
-				impersonation_level = "Connect";
+				protection_level = "Connect";
 			}
 
 			string connection = string.Format(
@@ -572,7 +572,7 @@ namespace risetup
 				"Compression Level=0;" +
 				"Real Time Olap=False;" +
 				"Packet Size=4096",
-				server_name, impersonation_level, MSOLAP);
+				server_name, protection_level, MSOLAP);
 
 			server = new Microsoft.AnalysisServices.Server();
 			server.Connect(connection);
@@ -618,8 +618,7 @@ namespace risetup
 				return;
 			}
 
-			String source = m_server_ri;
-			string ConnectStr = string.Format("Provider={0};Data Source={1};Integrated Security=SSPI;Initial Catalog=", SQLNCLI, source);
+			string ConnectStr = string.Format("Provider={0};Data Source={1};Integrated Security=SSPI;Initial Catalog=", SQLNCLI, m_server_ri);
 			OleDbConnection cnn = new OleDbConnection(ConnectStr);
 			cnn.Open();
 			// The max server memory option can only be changed after advanced options are shown
@@ -650,32 +649,32 @@ namespace risetup
             try
             {
                 String path_ssas = "";
-                String path_ssms = "";
+                String path_sqlservr = "";
                 String path_ssis = "";
                 // Fills machineName for the RE server; both the WMI scope and the netsh remote
                 // target use it.
                 GetInstanceAndMachineName(m_server_re);
 
-                ObjectGetOptions gmliopt = new ObjectGetOptions();
+                ObjectGetOptions options = new ObjectGetOptions();
                 string svr = string.Format(@"\\{0}\root\cimv2", machineName);
                 ManagementScope scope = new ManagementScope(svr);
                 scope.Connect();
                 string objstr = string.Format("Win32_Service.Name='{0}'", SQLOlapServiceName);
-                using (ManagementObject wmiService = new ManagementObject(scope, new ManagementPath(objstr), gmliopt))
+                using (ManagementObject wmiService = new ManagementObject(scope, new ManagementPath(objstr), options))
                 {
                     // The service PathName may be quoted and carry arguments, so only the part in
                     // quotes is kept as the program path for the firewall rule.
                     path_ssas = GetStringFromQuotes((String)wmiService["PathName"]);
                 }
                 objstr = string.Format("Win32_Service.Name='{0}'", SQLMSServiceName);
-                using (ManagementObject wmiService = new ManagementObject(scope, new ManagementPath(objstr), gmliopt))
+                using (ManagementObject wmiService = new ManagementObject(scope, new ManagementPath(objstr), options))
                 {
-                    path_ssms = GetStringFromQuotes((String)wmiService["PathName"]); 
+                    path_sqlservr = GetStringFromQuotes((String)wmiService["PathName"]); 
                 }
                 objstr = string.Format("Win32_Service.Name='{0}'", SQLMSServiceName);
-                using (ManagementObject wmiService = new ManagementObject(scope, new ManagementPath(objstr), gmliopt))
+                using (ManagementObject wmiService = new ManagementObject(scope, new ManagementPath(objstr), options))
                 {
-                    path_ssms = GetStringFromQuotes((String)wmiService["PathName"]);
+                    path_sqlservr = GetStringFromQuotes((String)wmiService["PathName"]);
                 }
 
 
@@ -715,7 +714,7 @@ namespace risetup
 
                 cmd_del_rule_instance = string.Format(cmd_del_rule_local, "SSMS");
                 Run("netsh", cmd_del_rule_instance, true, null);
-                cmd_add_rule_instance = string.Format(cmd_add_rule_local, "SSMS", path_ssms);
+                cmd_add_rule_instance = string.Format(cmd_add_rule_local, "SSMS", path_sqlservr);
                 Run("netsh", cmd_add_rule_instance, true, null);
 
                 cmd_del_rule_instance = string.Format(cmd_del_rule_local, "SSRS");

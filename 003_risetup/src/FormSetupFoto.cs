@@ -359,8 +359,7 @@ namespace risetup
                 // Quotes are written four times so that the expression can be pasted inside two
                 // levels of SQL string literal. A quote inside a path therefore becomes eight
                 // quotes, so O'Brien becomes O''''''''Brien.
-                String tmp = String.Format("replace({0}, ''''{1}'''', ''''http://{2}/foto/'''')", replace, p.Replace("'", "''''''''"), machineName);
-                replace = tmp;
+                replace = String.Format("replace({0}, ''''{1}'''', ''''http://{2}/foto/'''')", replace, p.Replace("'", "''''''''"), machineName);
             }
             replace = String.Format("replace({0}, ''''\\'''', ''''/'''')", replace);
             MessageBox.Show(replace, "Replace Formatstring");
