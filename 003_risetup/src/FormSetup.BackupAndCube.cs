@@ -405,30 +405,30 @@ namespace risetup
                                        );
                 this.Invoke(this.SetOutputDelegate, new Object[] { msg });
 
-                List<SqlSmoObject> lso = new List<SqlSmoObject>();
-                Microsoft.SqlServer.Management.Smo.Server svr = new Microsoft.SqlServer.Management.Smo.Server(m_server_ri);
-                Microsoft.SqlServer.Management.Smo.Database dbs = svr.Databases[m_db_ri];
-                DataTable dt = dbs.EnumObjects(DatabaseObjectTypes.StoredProcedure);
+                List<SqlSmoObject> procedures = new List<SqlSmoObject>();
+                Microsoft.SqlServer.Management.Smo.Server smoServer = new Microsoft.SqlServer.Management.Smo.Server(m_server_ri);
+                Microsoft.SqlServer.Management.Smo.Database database = smoServer.Databases[m_db_ri];
+                DataTable dt = database.EnumObjects(DatabaseObjectTypes.StoredProcedure);
 
                 foreach (DataRow item in dt.Rows)
                 {
-                    Microsoft.SqlServer.Management.Smo.StoredProcedure sp = (Microsoft.SqlServer.Management.Smo.StoredProcedure)svr.GetSmoObject(new Microsoft.SqlServer.Management.Sdk.Sfc.Urn((String)item["Urn"]));
+                    Microsoft.SqlServer.Management.Smo.StoredProcedure sp = (Microsoft.SqlServer.Management.Smo.StoredProcedure)smoServer.GetSmoObject(new Microsoft.SqlServer.Management.Sdk.Sfc.Urn((String)item["Urn"]));
                     // System procedures are skipped. Of the rest, only those named sp_create* or
                     // exactly sp_update are scripted.
                     if (sp.IsSystemObject) continue;
                     if (sp.Name.StartsWith("sp_create") || sp.Name == "sp_update")
                     {
-                        lso.Add(sp);
+                        procedures.Add(sp);
                     }
                 }
 
-                Microsoft.SqlServer.Management.Smo.Scripter ss = new Microsoft.SqlServer.Management.Smo.Scripter(svr);
-                ss.Options.IncludeHeaders = true;
-                ss.Options.SchemaQualify = true;
+                Microsoft.SqlServer.Management.Smo.Scripter scripter = new Microsoft.SqlServer.Management.Smo.Scripter(smoServer);
+                scripter.Options.IncludeHeaders = true;
+                scripter.Options.SchemaQualify = true;
                 // Output goes only to file_sql, not back to the caller.
-                ss.Options.ToFileOnly = true;
-                ss.Options.FileName = file_sql;
-                ss.Script(lso.ToArray());
+                scripter.Options.ToFileOnly = true;
+                scripter.Options.FileName = file_sql;
+                scripter.Script(procedures.ToArray());
 
                 // Each table goes to its own .xml and .xsd pair. A failure in one is reported
                 // without stopping the others.

@@ -43,16 +43,16 @@ namespace risetup
                     installed = true;
                 }
                 
-                string server_olap;
+                string source_server;
                 // In the stand-alone layout without replication the SSIS packages read from the RE
                 // server; every other layout reads from the RI server.
                 if (m_type_server == RITypeServer.RIStandAloneWithoutReplication)
                 {
-                    server_olap = m_server_re;
+                    source_server = m_server_re;
                 }
                 else
                 {
-                    server_olap = m_server_ri;
+                    source_server = m_server_ri;
                 }
 
                 // Fills machineName from the RI server name; the dtexec arguments further down
@@ -176,7 +176,7 @@ namespace risetup
                     }
                     if (cm.CreationName == "OLEDB")
                     {
-                        cm.ConnectionString = string.Format("Data Source={0};Initial Catalog={1};Provider={2};Integrated Security=SSPI;Auto Translate=False;", server_olap, m_db_ri, SQLNCLI);
+                        cm.ConnectionString = string.Format("Data Source={0};Initial Catalog={1};Provider={2};Integrated Security=SSPI;Auto Translate=False;", source_server, m_db_ri, SQLNCLI);
                     }
                 }
                 package.Name = "Prijslinies - " + m_olap_ri + " - " + m_company;
@@ -190,7 +190,7 @@ namespace risetup
                 {
                     if (cm.CreationName == "OLEDB")
                     {
-                        cm.ConnectionString = string.Format("Data Source={0};Initial Catalog={1};Provider={2};Integrated Security=SSPI;Auto Translate=False;", server_olap, m_db_ri, SQLNCLI);
+                        cm.ConnectionString = string.Format("Data Source={0};Initial Catalog={1};Provider={2};Integrated Security=SSPI;Auto Translate=False;", source_server, m_db_ri, SQLNCLI);
                     }
                 }
                 package.Name = "PostProcessing - " + m_olap_ri + " - " + m_company;
@@ -208,7 +208,7 @@ namespace risetup
                     {
                         // Any failure while reading the real RE location is swallowed, and the
                         // defaults above are kept.
-                        SqlConnection sqlConnection = new SqlConnection(string.Format(SQLConnectionString, server_olap, m_db_ri, SQLConnectionTimeout));
+                        SqlConnection sqlConnection = new SqlConnection(string.Format(SQLConnectionString, source_server, m_db_ri, SQLConnectionTimeout));
                         sqlConnection.Open();
                         SqlCommand cmd = new SqlCommand(SQLGetRealRE, sqlConnection);
 
@@ -236,7 +236,7 @@ namespace risetup
                         // unchanged.
                         if (cm.CreationName == "OLEDB" && cm.Name == "RI")
                         {
-                            cm.ConnectionString = string.Format("Data Source={0};Initial Catalog={1};Provider={2};Integrated Security=SSPI;Auto Translate=False;", server_olap, m_db_ri, SQLNCLI);
+                            cm.ConnectionString = string.Format("Data Source={0};Initial Catalog={1};Provider={2};Integrated Security=SSPI;Auto Translate=False;", source_server, m_db_ri, SQLNCLI);
                         }
                         else if (cm.CreationName == "OLEDB" && cm.Name == "RE")
                         {
@@ -263,7 +263,7 @@ namespace risetup
                 {
                     if (cm.CreationName == "OLEDB")
                     {
-                        cm.ConnectionString = string.Format("Data Source={0};Initial Catalog={1};Provider={2};Integrated Security=SSPI;Auto Translate=False;", server_olap, m_db_ri, SQLNCLI);
+                        cm.ConnectionString = string.Format("Data Source={0};Initial Catalog={1};Provider={2};Integrated Security=SSPI;Auto Translate=False;", source_server, m_db_ri, SQLNCLI);
                     }
                 }
                 Executable executable = package.Executables["Init Uren"];
@@ -319,7 +319,7 @@ namespace risetup
                 {
                     if (cm.CreationName == "OLEDB")
                     {
-                        cm.ConnectionString = string.Format("Data Source={0};Initial Catalog={1};Provider={2};Integrated Security=SSPI;Auto Translate=False;", server_olap, m_db_ri, SQLNCLI);
+                        cm.ConnectionString = string.Format("Data Source={0};Initial Catalog={1};Provider={2};Integrated Security=SSPI;Auto Translate=False;", source_server, m_db_ri, SQLNCLI);
                     }
 
                     if (cm.CreationName == "MSOLAP100")
@@ -402,7 +402,7 @@ namespace risetup
                 executable = package.Executables["Buildsnapshot"];
                 taskHost = (TaskHost)executable;
                 taskHost.Properties["Executable"].SetValue(taskHost, prijslinies_folder + @"\" + temp);
-                taskHost.Properties["Arguments"].SetValue(taskHost, string.Format("\"{0}\" \"{1}\" \"{2}\"", server_olap, m_db_ri, m_company));
+                taskHost.Properties["Arguments"].SetValue(taskHost, string.Format("\"{0}\" \"{1}\" \"{2}\"", source_server, m_db_ri, m_company));
 
                 // ratio task
                 file = "riratio";
@@ -418,7 +418,7 @@ namespace risetup
                 executable = package.Executables["riratio"];
                 taskHost = (TaskHost)executable;
                 taskHost.Properties["Executable"].SetValue(taskHost, prijslinies_folder + @"\" + temp);
-                taskHost.Properties["Arguments"].SetValue(taskHost, string.Format("\"{0}\" \"{1}\" \"{2}\"", server_olap, m_db_ri, m_company));
+                taskHost.Properties["Arguments"].SetValue(taskHost, string.Format("\"{0}\" \"{1}\" \"{2}\"", source_server, m_db_ri, m_company));
 
                 // Called again because machineName is used directly by the dtexec arguments that
                 // follow.

@@ -299,15 +299,15 @@ namespace risetup
                 {
                     form.Invoke(new SetOutput(OnSetOutput), "Instellen [copyfoto.cmd].");
                     String copyfoto = String.Format("{0}\\ana\\copyfoto.cmd", Environment.GetEnvironmentVariable("SystemDrive"));
-                    StreamWriter fswcmd = File.CreateText(copyfoto);
-                    if (fswcmd == null)
+                    StreamWriter copyfotoWriter = File.CreateText(copyfoto);
+                    if (copyfotoWriter == null)
                         throw new System.Exception("Create [copyfoto.cmd] mislukt !");
                     // xcopy flags: /Y overwrites without asking, /S includes subfolders, /R
                     // overwrites read-only files, and /C continues after errors. The path is fixed
                     // to the SysWOW64 copy of xcopy.
                     String cmd = String.Format("{0}\\SysWOW64\\xcopy.exe \"{1}\\*.jpg\" \"{2}\" /Y /S /R /C", Environment.GetEnvironmentVariable("windir"), m_foto_netwerk_lokatie, wwwfoto);
-                    fswcmd.WriteLine(cmd);
-                    fswcmd.Close();
+                    copyfotoWriter.WriteLine(cmd);
+                    copyfotoWriter.Close();
                     Process p = Process.Start(copyfoto);
                     // This blocks until the copy script finishes, which can take long on a large
                     // share.
