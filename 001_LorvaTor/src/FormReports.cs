@@ -469,14 +469,12 @@ namespace LorvaTor
 
             // Walks every node in pre-order to reset its colour. An empty tree is passed over.
             TreeNode node = treeView.Nodes.Count > 0 ? treeView.Nodes[0] : null;
-            do
+            while (node != null)
             {
-                if (node != null)
-                    node.ForeColor = Color.FromKnownColor(KnownColor.ControlText);
+                node.ForeColor = Color.FromKnownColor(KnownColor.ControlText);
 
                 node = NextNode(node);
             }
-            while (node != null);
 
             buttonExit.Text = "Exit";
             buttonExit.Enabled = true;

@@ -1421,12 +1421,11 @@ namespace LorvaTor
             // Resets the colour of every node with a depth-first walk from the first root node.
             // An empty tree, left by a failed cube connection, is passed over.
             System.Windows.Forms.TreeNode node = treeViewSSRS.Nodes.Count > 0 ? treeViewSSRS.Nodes[0] : null;
-            do
+            while (node != null)
             {
-                if (node != null)
-                    node.ForeColor = Color.FromKnownColor(KnownColor.ControlText);
+                node.ForeColor = Color.FromKnownColor(KnownColor.ControlText);
                 node = NextNode(node);
-            } while (node != null);
+            }
 
             buttonExit.Text = "Exit";
             buttonExit.Enabled = true;
