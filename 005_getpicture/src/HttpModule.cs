@@ -135,7 +135,6 @@ public class GetPictureModule : IHttpModule
         Response.Clear();
         Response.BufferOutput = true;
         Response.BinaryWrite(objMemoryStream.ToArray());
-        image.Dispose();
         }
     }
 
