@@ -264,6 +264,40 @@ public class LorvaTorTests : IDisposable
         Assert.Equal("Verkoop.rdl is geen geldig rapport.", e.Message);
     }
 
+    [Fact]
+    public void DeployDynamicVariantSwapsAnUnmarkedDayMemberAndKeepsTheQueryBeforeWhere()
+    {
+        string text = File.ReadAllText("Verkoop.rdl");
+        int begin = text.IndexOf("--@@Begin"), end = text.IndexOf(")</CommandText>");
+        File.WriteAllText("Verkoop.rdl", text.Substring(0, begin) + "[Posting Period].[Day].&amp;[2024], IIF(1 = 1, [Winkel].[Winkel].[Alle], [Winkel].[Winkel].[Alle]) " + text.Substring(end));
+        RIReport report = Verkoop();
+        Build(report, DeploySelectType.DEPLOY);
+        XmlDocument dyn = Rdl(Path.Combine(report.BINDYN, "Verkoop.rdl"));
+        string query = dyn.SelectSingleNode("//d:DataSet[@Name='DataSet1']//d:CommandText", Ns(dyn)).InnerText.Replace("\r\n", "\n");
+        Assert.StartsWith("SELECT NON EMPTY [Measures].[Omzet] ON COLUMNS,", query);
+        Assert.Contains("FROM [Logistics]\nWHERE ( ( STRTOSET(@DynPeriod, CONSTRAINED) )\n, IIF(1 = 1", query);
+        Assert.DoesNotContain("[Posting Period].[Day]", query);
+    }
+
+    [Fact]
+    public void RdlReportChangesOnlyTheNamedParameterQueryParameterOrField()
+    {
+        RdlReport report = new RdlReport(Path.GetFullPath("Verkoop.rdl"));
+        // DefaultValue stands before Prompt, as the designer writes it: a new prompt keeps the default.
+        report.SetReportParameterPrompt("vadatum", "Vanaf");
+        report.ModifyReportParameter("vadatum");
+        report.MoveToRoot("Report");
+        report.DeleteDataSetQueryQueryParameter("DataSet1", "ontbreekt");
+        report.MoveToRoot("Report");
+        report.ModifyDataSetField("DataSet1", "Ontbreekt", "[Measures].[Marge]");
+
+        XmlNamespaceManager ns = Ns(report);
+        Assert.Equal("Vanaf", report.SelectSingleNode("//d:ReportParameter[@Name='vadatum']/d:Prompt", ns).InnerText);
+        Assert.Equal("=Today()", report.SelectSingleNode("//d:ReportParameter[@Name='vadatum']/d:DefaultValue//d:Value", ns).InnerText);
+        Assert.Equal(new List<string> { "vadatum", "tmdatum" }, Names(report, "//d:DataSet[@Name='DataSet1']//d:QueryParameter"));
+        Assert.Equal("[Measures].[Omzet]", report.SelectSingleNode("//d:Field[@Name='Omzet']/d:DataField", ns).InnerText);
+    }
+
     /// <summary>Records the SOAP requests sent to this machine and answers each with a server fault, or for a method
     /// in Answers with its response holding that XML.</summary>
     class ReportServer : IDisposable

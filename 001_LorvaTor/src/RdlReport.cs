@@ -334,7 +334,8 @@ namespace LorvaTor
         public void ModifyDataSetField(string DataSetName, string FieldName, string ValueStr)
         {
             string Namespace = "";
-            MoveToDataSetField(DataSetName, FieldName);
+            if (!MoveToDataSetField(DataSetName, FieldName))
+                return;
             Namespace = Navigator.NamespaceURI;
             Navigator.MoveToChild("DataField", Namespace);
             Navigator.SetValue(ValueStr);
@@ -458,12 +459,13 @@ namespace LorvaTor
             Navigator.MoveToChild("QueryParameters", Namespace);
         }
         
-        public void MoveToDataSetQueryQueryParameter(string DataSetName, string QueryParameterName)
+        public Boolean MoveToDataSetQueryQueryParameter(string DataSetName, string QueryParameterName)
         {
             MoveToDataSetQueryQueryParameters(DataSetName);
             Navigator.MoveToFirstChild();
-            do { if (QueryParameterName.Equals(Navigator.GetAttribute("Name", ""))) return; }
+            do { if (QueryParameterName.Equals(Navigator.GetAttribute("Name", ""))) return true; }
             while (Navigator.MoveToNext());
+            return false;
         }
 
         public void AddDataSetQueryQueryParameter(string DataSetName, string QueryParameterName, string ParameterValue)
@@ -479,21 +481,22 @@ namespace LorvaTor
         public void ModifyDataSetQueryQueryParameter(string DataSetName, string QueryParameterName, string ParameterValue)
         {
             string Namespace = "";
-            MoveToDataSetQueryQueryParameter(DataSetName, QueryParameterName);
+            if (!MoveToDataSetQueryQueryParameter(DataSetName, QueryParameterName))
+                return;
             Namespace = Navigator.NamespaceURI;
             Navigator.MoveToChild("Value", Namespace);
             Navigator.SetValue(ParameterValue);
         }
         public void DeleteDataSetQueryQueryParameter(string DataSetName, string QueryParameterName)
         {
-            MoveToDataSetQueryQueryParameter(DataSetName, QueryParameterName);
-            Navigator.DeleteSelf();
+            if (MoveToDataSetQueryQueryParameter(DataSetName, QueryParameterName))
+                Navigator.DeleteSelf();
         }
         
         /// <summary>
         /// Loads the current settings of an existing parameter into the pending fields, but only
-        /// those still empty. Values set earlier through the Set methods win. The lookups for
-        /// Prompt and MultiValue rely on their order as siblings after DataType.
+        /// those still empty. Values set earlier through the Set methods win. Each setting is looked
+        /// up among the parameter's children, in whatever order they stand.
         /// </summary>
         private void fillReportParameterVars(string NodeName)
         { string Namespace;
@@ -501,12 +504,12 @@ namespace LorvaTor
             {
                 Namespace = Navigator.NamespaceURI;
                 if ((DataType.Length == 0) && (Navigator.MoveToChild("DataType", Namespace)))
-                { DataType = Navigator.Value; }
-                if ((Prompt.Length == 0) && (Navigator.MoveToNext("Prompt", Namespace)))
-                { Prompt = Navigator.Value; }
-                if ((MultiValue.Length == 0) && (Navigator.MoveToNext("MultiValue", Namespace)))
-                { MultiValue = Navigator.Value; }
-                if (Navigator.MoveToNext("DefaultValue", Namespace))
+                { DataType = Navigator.Value; Navigator.MoveToParent(); }
+                if ((Prompt.Length == 0) && (Navigator.MoveToChild("Prompt", Namespace)))
+                { Prompt = Navigator.Value; Navigator.MoveToParent(); }
+                if ((MultiValue.Length == 0) && (Navigator.MoveToChild("MultiValue", Namespace)))
+                { MultiValue = Navigator.Value; Navigator.MoveToParent(); }
+                if (Navigator.MoveToChild("DefaultValue", Namespace))
                 {
                     if (Navigator.MoveToChild("DataSetReference", Namespace))
                     {
@@ -528,8 +531,9 @@ namespace LorvaTor
                         }
                         Navigator.MoveToParent();
                     }
+                    Navigator.MoveToParent();
                 }
-                if (Navigator.MoveToNext("ValidValues", Namespace))
+                if (Navigator.MoveToChild("ValidValues", Namespace))
                 {
                     if (Navigator.MoveToChild("DataSetReference", Namespace))
                     {
@@ -1798,8 +1802,7 @@ namespace LorvaTor
                             if (cmdtxt1.Substring(wherebegin, whereend - wherebegin).Contains("[Posting Period].[Day]"))
                             {
                                 cmdtxt1 = cmdtxt1.Remove(wherebegin, whereend - wherebegin);
-                                wherepos = cmdtxt1.ToUpper().IndexOf(", IIF");
-                                cmdtxt1 = cmdtxt1.Insert(wherepos, " ( STRTOSET(@DynPeriod, CONSTRAINED) )\r\n");
+                                cmdtxt1 = cmdtxt1.Insert(cmdtxt1.ToUpper().IndexOf(", IIF"), " ( STRTOSET(@DynPeriod, CONSTRAINED) )\r\n");
                             }
                         }
                         else
