@@ -143,6 +143,8 @@ public class LorvaTorExportTests : IDisposable
         Expression expression = new Expression(ref instance,
             "=\"Rapport \" & Parameters!Winkelgroep.Value & \" \" & Parameters!Winkel.Label & \" \" & Code.Vorig(Parameters!Jaar.Value) & \" \" & Globals!ReportName");
         Assert.Equal("Rapport Oost {Brussel,Gent} 2023 Omzet", Within(() => expression.CompileAndExecute()));
+        // Evaluated again, the cached code gets the values once more.
+        Assert.Equal("Rapport Oost {Brussel,Gent} 2023 Omzet", Within(() => expression.CompileAndExecute()));
     }
 
     [Fact]

@@ -20,15 +20,14 @@ namespace LorvaTor
         private string parsed_expression = "";
 
         /// <summary>
-        /// Field placeholders. Reset at each parse.
+        /// Field placeholders. Like the parameter and globals strings below, reset at each parse.
         /// </summary>
         private string str_declarations = "";
         private string str_para = "";
         private string str_assign = "";
 
         /// <summary>
-        /// Parameter placeholders. Unlike the field strings, these and the globals strings are
-        /// never reset in this class, so they build up across parses on the same instance.
+        /// Parameter placeholders.
         /// </summary>
         private string str_para_declarations = "";
         private string str_para_para = "";
@@ -174,6 +173,12 @@ namespace LorvaTor
             str_declarations = "";
             str_para = "";
             str_assign = "";
+            str_para_declarations = "";
+            str_para_para = "";
+            str_para_assign = "";
+            str_globals_declarations = "";
+            str_globals_para = "";
+            str_globals_assign = "";
 
             arrCompiledFieldNames = new System.Collections.ArrayList();
             arrParaValues = new System.Collections.ArrayList();
