@@ -119,6 +119,13 @@ public class RicheckTests : IDisposable
                 .Invoke(dlg, new object[] { dlg, EventArgs.Empty });
             Assert.Equal("RI_B", ((Database)Field("db")).ID);
             Assert.Equal("RI_A", ((Database)Field("mergedb")).ID);
+
+            // A server that can't be reached leaves no projects of the earlier one to pick.
+            dlg.textBoxServer.Text = "localhost\\nergens";
+            typeof(richeck.ConnectDlg).GetMethod("textBoxServer_Leave", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(dlg, new object[] { dlg, EventArgs.Empty });
+            Assert.Empty(dlg.comboBoxDb.Items);
+            Assert.Empty(dlg.comboBoxMergeDb.Items);
         }
     }
 

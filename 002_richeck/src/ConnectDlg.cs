@@ -300,16 +300,15 @@ namespace richeck
                     "Real Time Olap=False;" +
                     "Packet Size=4096";
                 // Leaving the field again may name another server, so any earlier session is
-                // closed first.
+                // closed first, and its projects leave both lists: they are filled again only
+                // when Connect succeeds.
+                comboBoxDb.Items.Clear();
+                comboBoxMergeDb.Items.Clear();
                 if (Program.server.Connected)
                 {
                     Program.server.Disconnect();
                 }
                 Program.server.Connect(connect);
-                // Cleared only after a successful Connect. If any step fails, the error is
-                // swallowed and both lists keep the previous server's names.
-                comboBoxDb.Items.Clear();
-                comboBoxMergeDb.Items.Clear();
                 foreach (Database dbb in Program.server.Databases)
                 {
                     comboBoxDb.Items.Add(dbb.Name);
