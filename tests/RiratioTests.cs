@@ -108,11 +108,12 @@ public class RiratioTests
         {
             list.Add(Record(1, 7, 4, 1));
             list.Add(Record(2, 7, 4, 3));
-            FlushRatio(list);
+            // the first run closes at entry 2; the batch of one is sent (no connection here: it fails, which ends the run)
+            Assert.Throws<TargetInvocationException>(() => FlushRatio(list));
+            Assert.Empty(list);
         });
-        // the first run closes at entry 2; the batch of one is sent (no connection here: its error is reported)
         Assert.Contains("Flushing", output);
-        Assert.Contains("Done.", output);
+        Assert.DoesNotContain("Done.", output);
         Assert.Empty(Cmds());
 
         output = Run(100, list =>
@@ -120,9 +121,10 @@ public class RiratioTests
             list.Add(Record(1, 7, 4, 1));
             FlushRatio(list);
             Assert.Empty(Cmds());
-            program.GetMethod("FlushCmds", Static).Invoke(null, new object[] { null, null });
+            Assert.Throws<TargetInvocationException>(() => program.GetMethod("FlushCmds", Static).Invoke(null, new object[] { null, null }));
         });
         Assert.Contains("Flushing", output);
+        Assert.DoesNotContain("Done.", output);
         Assert.Empty(Cmds());
     }
 }

@@ -282,14 +282,9 @@ namespace riratio
                     FlushCmds(ref connection, list[i]);
                 }
             }
-            catch (Exception e)
-            {
-                Console.WriteLine(e.Message);
-            }
             finally
             {
-                // The list is cleared even after an error, so a failed group is dropped and never
-                // mixed into the next one.
+                // The list is cleared even after an error, which ends the run.
                 list.Clear();
             }
         }
@@ -344,18 +339,14 @@ namespace riratio
                 }
                 OleDbCommand command = connection.CreateCommand();
                 command.CommandTimeout = 0; // no time out
-                // All buffered statements go as one batch split by line breaks; a failed batch is
-                // reported and its statements are still dropped.
+                // All buffered statements go as one batch split by line breaks; a failed batch
+                // ends the run, which Verdeel reports.
                 command.CommandText = concat_cmds;
                 command.ExecuteNonQuery();
-            }
-            catch (Exception e)
-            {
-                Console.WriteLine(e.Message);
+                Console.WriteLine("Done.");
             }
             finally
             {
-                Console.WriteLine("Done.");
                 cmds.Clear();
             }
         }
